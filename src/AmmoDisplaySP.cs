@@ -22,9 +22,9 @@ public class AmmoDisplaySP : MonoBehaviour
     public GUISkin guiStyle;
     private int bulletsLeft;
     private float clips;
-    private WeaponScriptSP weaponscript;
-    public WeaponManagerSP weaponManager;
-    private WeaponScriptSP currentWeapon;
+    private WeaponScript weaponscript;
+    public WeaponManager weaponManager;
+    private WeaponScript currentWeapon;
     private List<Transform> m_weaponSlots = new List<Transform>();
     private float color;
 
@@ -65,7 +65,7 @@ public class AmmoDisplaySP : MonoBehaviour
             }
 
             // Für jede Waffe einen UI-Slot instantiieren und setzen.
-            foreach (WeaponScriptSP weapon in weaponManager.allWeapons)
+            foreach (WeaponScript weapon in weaponManager.allWeapons)
             {
                 // Slots are created in allWeapons order, so slot position j stands for weapon
                 // index j.
@@ -75,7 +75,7 @@ public class AmmoDisplaySP : MonoBehaviour
                 {
                     // Icons are matched by weaponName. A weapon with no match keeps the prefab's
                     // default icon, and with duplicate names the first entry wins.
-                    if (weapon.weaponName == go.Prefab.GetComponent<WeaponScriptSP>().weaponName)
+                    if (weapon.weaponName == go.Prefab.GetComponent<WeaponScript>().weaponName)
                     {
                         slot.transform.GetChild(0).gameObject.GetComponent<Image>().sprite = go.Icon;
                         break;
@@ -134,7 +134,7 @@ public class AmmoDisplaySP : MonoBehaviour
     private void Awake()
     {
         instance = this;
-        weaponManager = gameObject.GetComponentInChildren<WeaponManagerSP>(true);
+        weaponManager = gameObject.GetComponentInChildren<WeaponManager>(true);
         ammoText = SinglePlayerGameManagerSP.Instance.ammoText;
     }
     
@@ -160,20 +160,20 @@ public class AmmoDisplaySP : MonoBehaviour
             // Gun types not listed here leave the previous text on screen.
             switch (weaponscript.GunType)
             {
-                case WeaponScriptSP.gunType.KNIFE:
+                case WeaponScript.gunType.KNIFE:
                     ammoText.text = "∞";
                     break;
 
-                case WeaponScriptSP.gunType.GRENADE_LAUNCHER:
+                case WeaponScript.gunType.GRENADE_LAUNCHER:
                     ammoText.text = weaponscript.grenadeLauncher.ammoCount.ToString();
                     break;
 
-                case WeaponScriptSP.gunType.MACHINE_GUN:
+                case WeaponScript.gunType.MACHINE_GUN:
                     ammoText.text =
                         weaponscript.machineGun.bulletsLeft + " | " + weaponscript.machineGun.clips;
                     break;
 
-                case WeaponScriptSP.gunType.SHOTGUN:
+                case WeaponScript.gunType.SHOTGUN:
                     ammoText.text =
                         weaponscript.ShotGun.bulletsLeft + " | " + weaponscript.ShotGun.clips;
                     break;

@@ -5,6 +5,16 @@ using UnityEngine.UI;
 
 public class IngameInterfaceSP : MonoBehaviour
 {
+    /// <summary>
+    /// The screens of SetScreen(int) that buttons name.
+    /// </summary>
+    public enum IngameScreens
+    {
+        Blank = -1,
+        Settings = 2,
+        TeamPicker = 8
+    }
+
     public ScoreBoardSP ScoreBoard;
     public ScoreboardDMSP DMBoard;
     public GameObject TDMCharacterSelect;
@@ -333,6 +343,11 @@ public class IngameInterfaceSP : MonoBehaviour
     /// end-game menu. Every reference is null-checked, so scenes may leave unused panels
     /// unassigned.
     /// </summary>
+    public void SetScreen(IngameScreens screen)
+    {
+        SetScreen((int)screen);
+    }
+
     public void SetScreen(int i)
     {
         // curScreen is set before the game-over early returns, so it can name a screen that was

@@ -9,6 +9,28 @@ using UnityEngine.EventSystems;
 /// </summary>
 public class LobbyInterfaceSP : MonoBehaviour {
 
+    /// <summary>
+    /// The screens of SetScreen(int); BestPlayers and LeaderBoard are both the leaderboards, and a
+    /// guest's BestPlayersGuest is the login screen.
+    /// </summary>
+    public enum LobbyScreens
+    {
+        Loadout = -1,
+        Create = 0,
+        Find = 1,
+        LeaderBoard = 2,
+        BestPlayers = 2,
+        MenuSettings = 3,
+        ChangeRegion = 4,
+        HowToPlay = 5,
+        Credits = 6,
+        Factions = 7,
+        TeamA = 8,
+        TeamB = 9,
+        TeamZombans = 10,
+        BestPlayersGuest = 11
+    }
+
     public IntegerSettingControllerSP RoundTime;
     public GameObject MaxZombiePerTeamTdmDm;
     public GameObject MaxBotSoldierPerTeamTdmDm;
@@ -208,6 +230,11 @@ public class LobbyInterfaceSP : MonoBehaviour {
     /// 6 credits, 7 to 10 character with a team button, 11 login. Any other value stores curScreen
     /// and leaves every panel as it was.
     /// </summary>
+    public void SetScreen(LobbyScreens screen)
+    {
+        SetScreen((int)screen);
+    }
+
     public void SetScreen(int i)
     {
         curScreen = i;

@@ -10,6 +10,14 @@ using Newtonsoft.Json;
 /// </summary>
 public class LoginInterfaceSP : MonoBehaviour {
 
+    /// <summary>
+    /// The screens of SetScreen(int) that buttons name.
+    /// </summary>
+    public enum LoginScreens
+    {
+        RegisterScreen = 1
+    }
+
     public static LoginInterfaceSP instance;
 
     public Text Feedback;
@@ -57,6 +65,11 @@ public class LoginInterfaceSP : MonoBehaviour {
         AuthenticationSP.instance.isSubmittingScore = true;
     }
     
+    public void SetScreen(LoginScreens screen)
+    {
+        SetScreen((int)screen);
+    }
+
     public void SetScreen(int screen)
     {
         switch (screen)

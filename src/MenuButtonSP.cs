@@ -701,7 +701,7 @@ public class MenuButtonSP : MonoBehaviour, IPointerClickHandler
                 break;
 
             case ButtonActionSP.SwapWeaponUiButton:
-                if (AmmoDisplaySP.instance.mode == AmmoDisplaySP.UiMode.PLAY)
+                if (AmmoDisplaySP.instance.mode == AmmoDisplayModeSP.PLAY)
                 {
                     // The weapon index is this button's position among its siblings. Reordering
                     // the children changes which weapon each button selects. This only acts in
@@ -710,7 +710,7 @@ public class MenuButtonSP : MonoBehaviour, IPointerClickHandler
                     {
                         if (transform.parent.GetChild(i).gameObject == gameObject)
                         {
-                            WeaponManagerSP.i.TouchSwitchWeapon(i);
+                            WeaponManager.i.TouchSwitchWeapon(i);
                             break;
                         }
                     }

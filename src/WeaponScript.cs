@@ -188,7 +188,7 @@ public class WeaponScript : MonoBehaviour
 	{
 		walkSway = transform.root.GetComponentInChildren<WalkSway>();
 		defaultBobbingAmount = walkSway.bobbingAmount;
-		startSens = RoomMultiplayerMenu.sens;
+		startSens = RoomMultiplayerMenuSP.sens;
 		//camera recoil
 		camDefaultRotation = Camera.main.transform.localRotation;
 		
@@ -284,11 +284,11 @@ public class WeaponScript : MonoBehaviour
 
 		if (aimed)
 		{
-			RoomMultiplayerMenu.sens = startSens / 2.0f;
+			RoomMultiplayerMenuSP.sens = startSens / 2.0f;
 		}
 		else
 		{
-			RoomMultiplayerMenu.sens = startSens;
+			RoomMultiplayerMenuSP.sens = startSens;
 		}
 
 		// Held button fires only in automatic mode; singleFire weapons use the press checks below.

@@ -1,0 +1,5 @@
+public enum KeyboardStyleSP
+{
+    wasd,
+    zqsd
+}

@@ -1,0 +1,8 @@
+public enum SettingsModifierTypeSP
+{
+    PrevQual,
+    NextQual,
+    SetSensitivity,
+    SetStyleWASD,
+    SetStyleZQSD
+}
