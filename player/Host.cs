@@ -212,6 +212,11 @@ namespace PlayerHost
                 t = t.parent;
                 path = t.name + "/" + path;
             }
+            // Copies of one prefab under one parent share every path: the nearest parent is enough.
+            if (all.Count(o => o.name == go.name && Suffix(o, path)) > 1 && go.transform.parent)
+            {
+                path = go.transform.parent.name + "/" + go.name;
+            }
             return path;
         }
 

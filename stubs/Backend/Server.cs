@@ -21,12 +21,15 @@ namespace Backend
         public int experience;
         public int killZombie, killSoldier, totalDeath, gamesLost;
 
+        [JsonIgnore]
         public string Name { get { return email.Split('@')[0]; } }
+        [JsonIgnore]
         public int Kills { get { return planesDestroyed; } }
 
         /// <summary>
         /// The game's rule: level n needs BaseExp × n experience.
         /// </summary>
+        [JsonIgnore]
         public int Level
         {
             get
