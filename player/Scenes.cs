@@ -104,7 +104,7 @@ namespace PlayerHost
             SaveGameHandlerSP saves = Ui.Add<SaveGameHandlerSP>("Saves", login.loadSavePanel.transform);
             saves.RankingScrollRectContent = Ui.Obj("Content", saves.transform).transform;
             saves.saveSlot = Prefabs.SaveSlot;
-            login.profileSingleplayerPanel = Ui.Obj("profileSingleplayerPanel", root, false);
+            login.profileSingleplayerPanel = Ui.Obj("profileSingleplayerPanel", canvas, false);
             Ui.Text("Title", login.profileSingleplayerPanel.transform, "Your single-player profile");
 
             Transform menu = Ui.Obj("Menu", canvas).transform;
