@@ -143,16 +143,181 @@ namespace PlayerHost
             portal.AddComponent<DataManagerExample>();
         }
 
+        static GameObject Panel(string name, Transform parent, string label = null, bool active = false)
+        {
+            GameObject panel = Ui.Obj(name, parent, active);
+            if (label != null) Ui.Text("Label", panel.transform, label);
+            return panel;
+        }
+
+        /// <summary>The settings controls of the lobby and of the match: quality, sensitivity, keys and volume.</summary>
+        static void SettingsControls(Transform panel, Slider sensitivity, Text quality, bool inGame)
+        {
+            SettingsSP settings = panel.gameObject.AddComponent<SettingsSP>();
+            settings.IsInGame = inGame;
+            Ui.Obj("PrevQual", panel).AddComponent<SettingsModifierSP>().type = SettingsModifierTypeSP.PrevQual;
+            Ui.Obj("NextQual", panel).AddComponent<SettingsModifierSP>().type = SettingsModifierTypeSP.NextQual;
+            sensitivity.gameObject.AddComponent<SettingsModifierSP>().type = SettingsModifierTypeSP.SetSensitivity;
+            Ui.Obj("SetStyleWASD", panel).AddComponent<SettingsModifierSP>().type = SettingsModifierTypeSP.SetStyleWASD;
+            Ui.Obj("SetStyleZQSD", panel).AddComponent<SettingsModifierSP>().type = SettingsModifierTypeSP.SetStyleZQSD;
+            Slider volume = Ui.Slider("Volume", panel, 0, 1);
+            AudioSettingSP audio = volume.gameObject.AddComponent<AudioSettingSP>();
+            volume.onValueChanged.AddListener(v => audio.SetVolume());
+        }
+
         static void Lobby()
         {
+            Transform canvas = Canvas();
+            LobbyInterfaceSP lobby = Ui.Add<LobbyInterfaceSP>("Lobby", canvas);
+            Transform root = lobby.transform;
+
+            Transform profile = Ui.Obj("Profile", root).transform;
+            lobby.PlayerName = Ui.Field("PlayerName", profile);
+            lobby.ExperienceBar = Ui.Slider("ExperienceBar", profile, 0, 1);
+            Ui.Text("Experience", lobby.ExperienceBar.transform);
+            lobby.Level = Ui.Text("Level", profile);
+            lobby.Rank = Ui.Text("Rank", profile);
+            lobby.RankSprite = Ui.Add<Image>("RankSprite", profile);
+            lobby.PlayersPlaying = Ui.Text("PlayersPlaying", profile);
+            lobby.playersOnline = Ui.Text("playersOnline", profile);
+            lobby.openRooms = Ui.Text("openRooms", profile);
+
+            lobby.Loadout = Panel("Loadout", root, "Your weapons");
+            lobby.Character = Panel("Character", root, "Choose your character");
+            lobby.TeamAbuton = Panel("TeamAbuton", root, "Team A");
+            lobby.TeamBbuton = Panel("TeamBbuton", root, "Team B");
+            lobby.TeamZombiesButton = Panel("TeamZombiesButton", root, "Zombies");
+            lobby.HowToPlay = Panel("HowToPlay", root, "Move with WASD, aim with the mouse, fire with the left button.");
+            lobby.Credits = Panel("Credits", root, "Made with Unity.");
+            lobby.ChangeRegion = Panel("ChangeRegion", root, "Choose a region");
+            Ui.Button(ButtonActionSP.JoinRegionUS, lobby.ChangeRegion.transform);
+            Ui.Button(ButtonActionSP.JoinRegionEU, lobby.ChangeRegion.transform);
+            Ui.Button(ButtonActionSP.JoinRegionAS, lobby.ChangeRegion.transform);
+            lobby.Login = Panel("Login", root, "To see Leader Board you need to login to your account");
+            Ui.Button(ButtonActionSP.GoToFirstMenu, lobby.Login.transform);
+
+            lobby.Find = Panel("Find", root);
+            lobby.LobbyInfo = Ui.Text("LobbyInfo", lobby.Find.transform);
+            lobby.FindMatchScrollRectContent = Ui.Obj("Matches", lobby.Find.transform).transform;
+            Ui.Button(ButtonActionSP.RefreshServerList, lobby.Find.transform);
+
+            lobby.Players = Panel("Players", root);
+            Ui.Button(ButtonActionSP.OpenKillDeathLeaderboard, lobby.Players.transform);
+            Ui.Button(ButtonActionSP.OpenWinLooseLeaderboard, lobby.Players.transform);
+            Ui.Button(ButtonActionSP.GetTop, lobby.Players.transform);
+            Ui.Button(ButtonActionSP.GetWorst, lobby.Players.transform);
+            lobby.killDeathLeaderboard = Panel("killDeathLeaderboard", lobby.Players.transform, "Kills and deaths");
+            lobby.killDeathLeaderboardContent = Ui.Obj("Rows", lobby.killDeathLeaderboard.transform).transform;
+            lobby.winLossLeaderboard = Panel("winLossLeaderboard", lobby.Players.transform, "Wins and losses");
+            lobby.winLossLeaderboardContent = Ui.Obj("Rows", lobby.winLossLeaderboard.transform).transform;
+            lobby.RankingScrollRectContent = lobby.killDeathLeaderboardContent;
+            lobby.RankingSlot = Prefabs.RankingSlot;
+
+            lobby.Settings = Panel("Settings", root);
+            lobby.QualityLevel = Ui.Text("QualityLevel", lobby.Settings.transform);
+            lobby.Sensitivity = Ui.Slider("Sensitivity", lobby.Settings.transform, 0.1f, 10);
+            SettingsControls(lobby.Settings.transform, lobby.Sensitivity, lobby.QualityLevel, false);
+
+            lobby.Create = Panel("Create", root, null, true);
+            Transform create = lobby.Create.transform;
+            foreach (string mode in new[] { "TDM", "DM", "Zombies", "WaveZombies", "YouVsSoldier", "YouVsZombie", "GunGame", "FindObject", "PropHunt" })
+            {
+                MenuButtonSP button = Ui.Button(ButtonActionSP.ShowLogin, create, "Lobby mode", mode);
+                SetGameModeButtonSP setMode = button.gameObject.AddComponent<SetGameModeButtonSP>();
+                setMode.ModeToSet = mode;
+                setMode.check = Ui.Obj("check", button.transform, false);
+                setMode.check.AddComponent<Image>().sprite = Ui.Sprite("Check");
+            }
+            foreach (string option in new[] { "MaxZombiePerTeamTdmDm", "MaxBotSoldierPerTeamTdmDm", "YouVsSoldierMaxBotSoldierPerPlayer", "YouVsZombieMaxZombiePerPlayer",
+                "YouZombieMaxZombiePerPlayer", "WaveMaxZombiePerPlayer", "MaxPlayersTdmDmYouZombie", "MaxPlayersWave", "MaxPlayersYouVsSoldier", "MaxPlayersYouVsZombie",
+                "MaxPlayersPropHunt", "TimePropHunt", "TimeYouZombie", "ObjectFind", "TdmKillNumber", "DmKilNumber", "BotKillNumber", "ZmKillNumber" })
+            {
+                typeof(LobbyInterfaceSP).GetField(option).SetValue(lobby, Panel(option, create, option));
+            }
+            lobby.RoundTime = Ui.Add<IntegerSettingControllerSP>("RoundTime", create);
+            lobby.RoundTime.type = IntegerSettingTypeSP.TimePlay;
+            lobby.RoundTime.valueText = Ui.Text("Minutes", lobby.RoundTime.transform);
+            lobby.MatchName = Ui.Field("MatchName", create);
+            lobby.MatchPassword = Ui.Field("MatchPassword", create);
+            lobby.MapName = Ui.Text("MapName", create);
+            lobby.MapPreview = Ui.Add<Image>("MapPreview", create);
+            Ui.Click("NextMap", create, lobby.NextMap);
+            Ui.Click("PreviousMap", create, lobby.PreviousMap);
+            Ui.Button(ButtonActionSP.CreateRoom, create);
+
+            lobby.LoginPrompt = Panel("LoginPrompt", root, "Log in with your saved account?", true);
+            Ui.Click("Yes", lobby.LoginPrompt.transform, () => lobby.LoginPromptResponed(true));
+            Ui.Click("No", lobby.LoginPrompt.transform, () => lobby.LoginPromptResponed(false));
+
+            Transform menu = Ui.Obj("Menu", root).transform;
+            foreach (ButtonActionSP action in new[] { ButtonActionSP.ShowLoadout, ButtonActionSP.ShowCreate, ButtonActionSP.ShowFind, ButtonActionSP.ShowPlayers,
+                ButtonActionSP.OpenMenuSettings, ButtonActionSP.OpenChangeRegion, ButtonActionSP.HowToPlay, ButtonActionSP.Credits, ButtonActionSP.Character,
+                ButtonActionSP.TeamAbuton, ButtonActionSP.TeamBbuton, ButtonActionSP.TeamZombiesButton, ButtonActionSP.LogOut })
+            {
+                Ui.Button(action, menu);
+            }
+
+            ServerChoseSP server = Ui.Add<ServerChoseSP>("ServerChose", canvas);
+            server.lob = lobby.gameObject;
+            server.serverdialog = Panel("serverdialog", canvas, "Connection lost. Choose a server.");
         }
 
         static void SingleplayerMenu()
         {
+            Transform canvas = Canvas();
+            SingleplayerCreateMenuSP menu = Ui.Add<SingleplayerCreateMenuSP>("SingleplayerMenu", canvas);
+            menu.mainScreen = Ui.Obj("mainScreen", menu.transform);
+            Transform main = menu.mainScreen.transform;
+            foreach (ButtonActionSP action in new[] { ButtonActionSP.FightAgainstZombies, ButtonActionSP.FightAgainstSoldiers, ButtonActionSP.ImZombie })
+            {
+                Ui.Button(action, main, "spEnemy").SetSelectedOnStart = true;
+            }
+            foreach (ButtonActionSP action in new[] { ButtonActionSP.FindObject, ButtonActionSP.KillANumberOfZombies, ButtonActionSP.TimeToSurvive, ButtonActionSP.WaveSystem })
+            {
+                Ui.Button(action, main, "Game mode");
+            }
+            Ui.Button(ButtonActionSP.ChooseMapSp, main);
+            menu.mapsScreen = Ui.Obj("mapsScreen", menu.transform, false);
+            ScrollRect list = Ui.Add<ScrollRect>("MapList", menu.mapsScreen.transform);
+            scrollpos scroll = list.gameObject.AddComponent<scrollpos>();
+            scroll.myScrollRect = list;
+            menu.mapsContent = Ui.Obj("Content", list.transform).transform;
+            menu.mapSlot = Prefabs.MapSlot;
+            Ui.Button(ButtonActionSP.LoadMapSp, menu.mapsScreen.transform);
+            Ui.Click("Back", menu.mapsScreen.transform, () =>
+            {
+                scroll.SaveScroll();
+                menu.SetScreen(SingleplayerCreateMenuSP.SingleplayerCreateMenuScreens.Main);
+            });
         }
 
         static void Campaign()
         {
+            Transform canvas = Canvas();
+            Transform map = Ui.Obj("Map", canvas).transform;
+            Mission first = null;
+            string[] modes = { "SpFind", "SpKill", "SpTime" };
+            for (int i = 1; i <= 3; i++)
+            {
+                Mission mission = Ui.Add<Mission>("Mission" + i, map);
+                mission.m_id = i.ToString();
+                mission.m_nextMissionID = i < 3 ? (i + 1).ToString() : "";
+                mission.isDefault = i == 1;
+                mission.m_state = i == 1 ? Mission.State.Unlocked : Mission.State.Locked;
+                mission.PrinincipleMod = (Mission.PrincipleModNames)System.Enum.Parse(typeof(Mission.PrincipleModNames), modes[i - 1]);
+                mission.EnemyType = i == 3 ? Mission.EnemyTypes.Humans : Mission.EnemyTypes.Zombies;
+                mission.m_sceneToLoad = Maps[(i - 1) % Maps.Length];
+                mission.m_icon = Ui.Add<Image>("Icon", mission.transform);
+                mission.m_unlockedIcon = Ui.Sprite("Unlocked");
+                mission.m_lockedIcon = Ui.Sprite("Locked");
+                mission.m_completedIcon = Ui.Sprite("Completed");
+                mission.rotateCircle = Ui.Obj("rotateCircle", mission.transform);
+                mission.rotateCircle.AddComponent<Image>().sprite = Ui.Sprite("RotateCircle");
+                mission.m_whiteCircle = Ui.Obj("whiteCircle", mission.transform, false);
+                mission.m_whiteCircle.AddComponent<Image>().sprite = Ui.Sprite("WhiteCircle");
+                first = first ?? mission;
+            }
+            Ui.Click("ResetAllMissions", canvas, first.ResetAllMissions);
         }
 
         static void Map(string nextMap)

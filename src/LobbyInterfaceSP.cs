@@ -117,6 +117,8 @@ public class LobbyInterfaceSP : MonoBehaviour {
         if (PlayerPrefs.GetInt ("PromptLogin") == 1 && AuthenticationSP.instance.MyAccount.IsGuest && !ConnectMenuSP.instance.promptLoginOnce) {
             ConnectMenuSP.instance.promptLoginOnce = true;
         }
+        // The player's profile shows as soon as the lobby opens.
+        Feed();
     }
 
     /// <summary>
