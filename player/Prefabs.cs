@@ -267,6 +267,11 @@ namespace PlayerHost
             });
         }
 
+        static GameObject roomPlayer;
+
+        /// <summary>The player a room spawns when it joins a team.</summary>
+        public static GameObject RoomPlayer { get { return roomPlayer ?? (roomPlayer = Make(Scenes.Player)); } }
+
         public static GameObject Zombie { get { return zombie ?? (zombie = Enemy("Zombie", false)); } }
         public static GameObject Soldier { get { return soldier ?? (soldier = Enemy("Soldier", true)); } }
     }

@@ -320,8 +320,238 @@ namespace PlayerHost
             Ui.Click("ResetAllMissions", canvas, first.ResetAllMissions);
         }
 
+        /// <summary>
+        /// The player: body and motor, the camera, the weapons under its WeaponManager (every
+        /// weapon of the catalogue, the first five held), pick-ups and the ammo display.
+        /// </summary>
+        public static GameObject Player()
+        {
+            GameObject player = Ui.Obj("Player");
+            player.tag = "Player";
+            FPScontroller motor = player.AddComponent<FPScontroller>();
+            motor.tagsToShoot = new List<string> { "Enemy", "Head" };
+            player.AddComponent<FPSMouseLook>().axes = FPSMouseLook.RotationAxes.MouseX;
+            player.AddComponent<SinglePlayerDamageSP>();
+            GameObject camera = Ui.Obj("MainCamera", player.transform);
+            camera.tag = "MainCamera";
+            camera.transform.localPosition = new Vector3(0, 0.6f, 0);
+            camera.AddComponent<Camera>();
+            camera.AddComponent<FPSMouseLook>().axes = FPSMouseLook.RotationAxes.MouseY;
+            camera.AddComponent<AudioListener>();
+            WeaponManager manager = Ui.Add<WeaponManager>("Weapons", camera.transform);
+            manager.gameObject.AddComponent<WalkSway>();
+            manager.takeInAudio = Ui.Sound("TakeIn");
+            foreach (WeaponSP weapon in Prefabs.Weapons)
+            {
+                GameObject held = Object.Instantiate(weapon.Prefab, manager.transform);
+                held.name = weapon.Prefab.name;
+                if (weapon.AddOnStart) manager.allWeapons.Add(held.GetComponent<WeaponScript>());
+            }
+            WeaponPickUp pickUp = player.AddComponent<WeaponPickUp>();
+            pickUp.weapManager = manager;
+            pickUp.spawnObject = Ui.Obj("ThrowPoint", player.transform).transform;
+            pickUp.spawnObject.localPosition = new Vector3(0, 0.5f, 1.5f);
+            pickUp.weapons = Prefabs.Items;
+            AmmoDisplaySP ammo = player.AddComponent<AmmoDisplaySP>();
+            ammo.weaponSlotPrefab = Prefabs.WeaponSlot;
+            ammo.weaponSelectedSprite = Ui.Sprite("Selected");
+            ammo.weaponNotSelectedSprite = Ui.Sprite("NotSelected");
+            return player;
+        }
+
+        /// <summary>
+        /// A map: the game manager and its HUD, the spawner, the room, the pause menu, the player,
+        /// weapons on the ground and the collectibles' places. In a lobby mode the room's screens
+        /// come instead of the pause menu, and the player joins from the team picker.
+        /// </summary>
         static void Map(string nextMap)
         {
+            bool room = !ConnectMenuSP.instance.gameMode.Contains("Sp");
+            Transform canvas = Canvas();
+            Transform hud = Ui.Obj("Hud", canvas).transform;
+
+            SinglePlayerGameManagerSP game = Ui.Add<SinglePlayerGameManagerSP>("GameManager");
+            game.enabled = !room;
+            game.nextMap = nextMap;
+            game.hpText = Ui.Text("hpText", hud);
+            game.ammoText = Ui.Text("ammoText", hud);
+            game.grenadeCountText = Ui.Text("grenadeCountText", hud);
+            game.interactionText = Ui.Text("interactionText", hud);
+            game.upgradePointsText = Ui.Text("upgradePointsText", hud);
+            game.timeText = Ui.Obj("timeText", hud);
+            game.expForKillText = Ui.Text("expForKillText", hud, "", false);
+            game.killingSpreeText = Ui.Text("killingSpreeText", hud, "", false);
+            game.killingSpreeText.gameObject.AddComponent<DisableAfterXSecondsSP>();
+            game.healthRegenCountdown = Ui.Text("healthRegenCountdown", hud, "", false).gameObject;
+            game.healthRegenCountdown.AddComponent<TimerSP>();
+            game.weaponsAvailableGrid = Ui.Obj("weaponsAvailableGrid", hud);
+            game.VehicleCrosshair = Ui.Add<Image>("VehicleCrosshair", hud);
+            game.VehicleCrosshair.enabled = false;
+            game.ReloadingSprite = Ui.Add<Image>("ReloadingSprite", hud);
+            game.winSound = Ui.Sound("Win", 2);
+            game.looseSound = Ui.Sound("Lose", 2);
+            game.unlockedMessage = Ui.Text("unlockedMessage", canvas, "New content unlocked!", false).gameObject;
+            Camera roomCam = Ui.Add<Camera>("roomCam");
+            roomCam.enabled = false;
+            game.roomCam = roomCam;
+            game.roomAL = roomCam.gameObject.AddComponent<AudioListener>();
+            game.roomAL.enabled = false;
+            game.buyMenu = Panel("buyMenu", canvas, "Buy health and ammo");
+            game.buyGunMenu = Panel("buyGunMenu", canvas, "Buy guns");
+            Ui.Add<SingleplayerBuyHpAndAmmoMenu>("SingleplayerBuyHpAndAmmoMenu", canvas).buyMenu = game.buyMenu;
+            Ui.Add<SingleplayerBuyGunMenu>("SingleplayerBuyGunMenu", canvas).buyMenu = game.buyGunMenu;
+
+            SingleplayerWinScreenSP results = Ui.Add<SingleplayerWinScreenSP>("Results", canvas);
+            game.winScreen = Ui.Obj("winScreen", results.transform, false);
+            results.bestTimeText = Ui.Text("bestTimeText", game.winScreen.transform).gameObject;
+            results.killsText = Ui.Text("killsText", game.winScreen.transform).gameObject;
+            results.winIon = Ui.Obj("winIon", game.winScreen.transform);
+            results.winIon.AddComponent<Image>().sprite = Ui.Sprite("Win");
+            results.looseIcon = Ui.Obj("looseIcon", game.winScreen.transform);
+            results.looseIcon.AddComponent<Image>().sprite = Ui.Sprite("Lose");
+            Ui.Button(ButtonActionSP.ContinueToNextMap, game.winScreen.transform);
+            Ui.Button(ButtonActionSP.RestartSp, game.winScreen.transform);
+            Ui.Button(ButtonActionSP.IngameDisconnect, game.winScreen.transform);
+
+            game.collectibleObjects = new[] { Prefabs.Collectible };
+            Transform places = Ui.Obj("CollectiblePlaces").transform;
+            game.collectibleObjectsSpawnPoints = new Transform[3];
+            for (int i = 0; i < 3; i++)
+            {
+                game.collectibleObjectsSpawnPoints[i] = Ui.Obj("Place" + (i + 1), places).transform;
+                game.collectibleObjectsSpawnPoints[i].position = new Vector3(6 * (i - 1), 0, 6);
+            }
+
+            AiSpawnerSP spawner = Ui.Add<AiSpawnerSP>("AiSpawner");
+            spawner.zombiePrefabs = new[] { Prefabs.Zombie };
+            spawner.soldierPrefabs = new[] { Prefabs.Soldier };
+            spawner.spawnPoints = new Transform[3];
+            for (int i = 0; i < 3; i++)
+            {
+                spawner.spawnPoints[i] = Ui.Obj("SpawnPoint" + (i + 1), spawner.transform).transform;
+                spawner.spawnPoints[i].position = new Vector3(15 * (i - 1), 0, 30);
+            }
+            spawner.findObjectModeUI = Ui.Obj("findObjectModeUI", hud, false);
+            Ui.Text("Hint", spawner.findObjectModeUI.transform, "Objects are hidden in the map");
+            Ui.Text("Goal", spawner.findObjectModeUI.transform);
+            spawner.objectsRemainingText = Ui.Text("objectsRemainingText", hud);
+            spawner.waveText = Ui.Text("waveText", hud);
+            foreach (int wave in new[] { 2, 3 })
+            {
+                spawner.waves.Add(new XmlSaveWavesSP("Wave: " + wave + " zombies and soldiers", new[]
+                {
+                    JsonUtility.ToJson(new XmlWaveAiSP("Zombie", wave)),
+                    JsonUtility.ToJson(new XmlWaveAiSP("Soldier", 1))
+                }));
+            }
+
+            RoomMultiplayerMenuSP roomMenu = Ui.Add<RoomMultiplayerMenuSP>("Room");
+            roomMenu.weaponsAvailableGrid = game.weaponsAvailableGrid;
+            roomMenu.buyMenu = game.buyMenu;
+            roomMenu.buyGunMenu = game.buyGunMenu;
+            roomMenu.objectsRemainingText = spawner.objectsRemainingText;
+
+            GameObject settings = Panel("settingsMenu", canvas);
+            game.settingsMenu = settings;
+            SettingSP setting = settings.AddComponent<SettingSP>();
+            setting.senseSlider = Ui.Slider("senseSlider", settings.transform, 0.1f, 10);
+            setting.senseSlider.onValueChanged.AddListener(setting.UpdateSensitivity);
+            setting.qualityText = Ui.Text("qualityText", settings.transform);
+            Ui.Click("PreviousQuality", settings.transform, setting.SetPreviousQualityLevel);
+            Ui.Click("NextQuality", settings.transform, setting.SetNextQualityLevel);
+
+            tabmenuspSP tab = Ui.Add<tabmenuspSP>("tabmenu", canvas);
+            Ui.Click("Resume", tab.transform, tab.Resume);
+            Ui.Click("Settings", tab.transform, tab.OpenSettings);
+            Ui.Click("Leave", tab.transform, tab.IngameDisconnect);
+            Ui.Button(ButtonActionSP.RestartSp, tab.transform);
+            if (room)
+            {
+                RoomScreens(canvas, roomMenu);
+            }
+            else
+            {
+                Player();
+                // The touch pause button goes down before it is released, as mobile players expect.
+                GameObject pause = Ui.Obj("PauseButton", hud);
+                pause.AddComponent<PressHandler>().OnPress.AddListener(() => tabmenuspSP.Instance.Show());
+            }
+
+            Transform ground = Ui.Obj("Ground").transform;
+            foreach (var item in new[] { ("AK47", new Vector3(0, 0, 3)), ("M4", new Vector3(3, 0, 0)) })
+            {
+                GameObject lying = Object.Instantiate(Prefabs.Items.Find(i => i.name == item.Item1), item.Item2, Quaternion.identity);
+                lying.name = item.Item1;
+                lying.transform.SetParent(ground, true);
+            }
+        }
+
+        /// <summary>The room's objects: its screens, scoreboards, team picker and buy menus, and the player it spawns.</summary>
+        static void RoomScreens(Transform canvas, RoomMultiplayerMenuSP roomMenu)
+        {
+            roomMenu.playerPrefab = Prefabs.RoomPlayer;
+            roomMenu.team1Spawn = Ui.Obj("Team1Spawn").transform;
+            roomMenu.team1Spawn.position = new Vector3(-5, 0, 0);
+            roomMenu.team2Spawn = Ui.Obj("Team2Spawn").transform;
+            roomMenu.team2Spawn.position = new Vector3(5, 0, 0);
+            Object.Instantiate(Prefabs.Zombie, new Vector3(0, 0, 25), Quaternion.identity).name = "Zombie";
+
+            IngameInterfaceSP ingame = Ui.Add<IngameInterfaceSP>("Ingame", canvas);
+            Transform root = ingame.transform;
+            ingame.upgradePointsText = Ui.Text("upgradePointsText", root);
+            ingame.expForKillText = Ui.Text("expForKillText", root, "", false);
+            ingame.VehicleCrosshair = Ui.Add<Image>("VehicleCrosshair", root);
+            ingame.VehicleCrosshair.enabled = false;
+
+            ingame.Menu = Panel("Menu", root);
+            foreach (ButtonActionSP action in new[] { ButtonActionSP.IngameResume, ButtonActionSP.IngameSettings, ButtonActionSP.IngameDisconnect, ButtonActionSP.MyWeapons, ButtonActionSP.Join })
+            {
+                Ui.Button(action, ingame.Menu.transform);
+            }
+            ingame.Scores = Panel("Scores", root);
+            ingame.ScoreBoard = Ui.Add<ScoreBoardSP>("ScoreBoard", ingame.Scores.transform);
+            ingame.ScoreBoard.TeamAName = Ui.Text("TeamAName", ingame.ScoreBoard.transform);
+            ingame.ScoreBoard.TeamBName = Ui.Text("TeamBName", ingame.ScoreBoard.transform);
+            ingame.ScoreBoard.TeamAContent = Ui.Obj("TeamAContent", ingame.ScoreBoard.transform).transform;
+            ingame.ScoreBoard.TeamBContent = Ui.Obj("TeamBContent", ingame.ScoreBoard.transform).transform;
+            ingame.ScoreBoard.ScorePlayerSlot = Prefabs.ScorePlayerSlot;
+            ingame.ScoresDM = Panel("ScoresDM", root);
+            ingame.DMBoard = Ui.Add<ScoreboardDMSP>("DMBoard", ingame.Scores.transform);
+            ingame.DMBoard.ScrollContent = Ui.Obj("ScrollContent", ingame.DMBoard.transform).transform;
+            ingame.DMBoard.ScorePlayerSlot = Prefabs.ScorePlayerSlot;
+            ingame.Settings = Panel("Settings", root);
+            ingame.QualityLevel = Ui.Text("QualityLevel", ingame.Settings.transform);
+            ingame.Sensitivity = Ui.Slider("Sensitivity", ingame.Settings.transform, 0.1f, 10);
+            SettingsControls(ingame.Settings.transform, ingame.Sensitivity, ingame.QualityLevel, true);
+            ingame.MyWeapons = Panel("MyWeapons", root, "Your weapons");
+            ingame.WinScreen = Ui.Add<InGameWinScreenSP>("WinScreen", root, false);
+            ingame.WinText = Ui.Text("WinText", ingame.WinScreen.transform, "The match is over");
+            foreach (string chooser in new[] { "InitalCharacterChooserZombies", "InitalCharacterChooserZombiesTeamHumans", "InitalCharacterChooserZombiesTeamZombies", "InitalCharacterChooserWeapons" })
+            {
+                typeof(IngameInterfaceSP).GetField(chooser).SetValue(ingame, Panel(chooser, root));
+            }
+
+            ingame.Character = Panel("Character", root, "Pick a team");
+            foreach (ButtonActionSP action in new[] { ButtonActionSP.TeamAbuton, ButtonActionSP.TeamBbuton, ButtonActionSP.TeamZombiesButton })
+            {
+                Ui.Button(action, ingame.Character.transform);
+            }
+            TeamButtonSP teams = Ui.Add<TeamButtonSP>("TeamPicker", root);
+            teams.TeamA = ingame.TeamAbuton = Panel("TeamAbuton", teams.transform, "Team A");
+            teams.TeamB = ingame.TeamBbuton = Panel("TeamBbuton", teams.transform, "Team B");
+            teams.Zombies = Panel("TeamZombies", teams.transform, "Zombies");
+            foreach (var team in new[] { (teams.TeamA, "CharactersA", 0), (teams.TeamB, "CharactersB", 1), (teams.Zombies, "CharactersZ", 1) })
+            {
+                Transform characters = Ui.Obj(team.Item2, team.Item1.transform).transform;
+                Ui.Button(ButtonActionSP.JoinTeam, characters).gameObject.AddComponent<TeamPickerSP>().TeamID = team.Item3;
+            }
+
+            BuyVehicleMenu vehicles = Ui.Add<BuyVehicleMenu>("BuyVehicleMenu", root);
+            vehicles.buyMenu = Panel("buyVehicleMenu", vehicles.transform, "Buy vehicles");
+            MultiplayerBuyGunMenuSP guns = Ui.Add<MultiplayerBuyGunMenuSP>("MultiplayerBuyGunMenu", root);
+            guns.buyMenu = roomMenu.buyGunMenu = Panel("buyGunMenu", guns.transform, "Buy guns");
+            MultiplayerBuyAmmoAndHpSP ammo = Ui.Add<MultiplayerBuyAmmoAndHpSP>("MultiplayerBuyAmmoAndHp", root);
+            ammo.buyMenu = roomMenu.buyMenu = Panel("buyMenu", ammo.transform, "Buy health and ammo");
         }
     }
 }

@@ -49,6 +49,7 @@ public class AISP : MonoBehaviour
     public WalkClipSP[] walkClips;
     public AttackClipSP[] attackClips;
     private WalkClipSP walkClip;
+    private AttackClipSP attackClip;
     private float defaultSpeed;
 
     public bool attackInTestScene;
@@ -557,6 +558,7 @@ public class AISP : MonoBehaviour
         if (!isAttacking)
         {
             isAttacking = true;
+            attackClip = null;
 
             if (usesGuns)
             {
@@ -712,12 +714,14 @@ public class AISP : MonoBehaviour
     {
         if (id == "Attack")
         {
-            var attackClip = attackClips[UnityEngine.Random.Range(0, attackClips.Length)];
-            secondsToDoAttack = attackClip.secondsToDoAttack;
-            // The returned clip is drawn independently of the one whose secondsToDoAttack was
-            // stored above, so the damage delay and the played animation may come from different
-            // attack clips.
-            return attackClips[UnityEngine.Random.Range(0, attackClips.Length)];
+            // One clip is drawn per attack (DoAttack clears it), so the damage delay, the clip
+            // played and its speed all come from that clip.
+            if (attackClip == null)
+            {
+                attackClip = attackClips[UnityEngine.Random.Range(0, attackClips.Length)];
+                secondsToDoAttack = attackClip.secondsToDoAttack;
+            }
+            return attackClip;
         }
 
         if (id == "Walk")

@@ -154,6 +154,8 @@ public class AmmoDisplaySP : MonoBehaviour
             if (weaponscript == null || !weaponscript.gameObject.activeInHierarchy)
             {
                 weaponscript = weaponManager.allWeapons[weaponManager.index];
+                // The grid marks the weapon now in hand.
+                SetGunColor(weaponManager.index);
             }
 
 

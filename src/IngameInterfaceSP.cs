@@ -337,17 +337,17 @@ public class IngameInterfaceSP : MonoBehaviour
         ScoreBoard.TeamBName.text = RoomMultiplayerMenuSP.instance.team_2.teamName + ": " + RoomMultiplayerMenuSP.instance.team2Count.ToString();
     }
 
+    public void SetScreen(IngameScreens screen)
+    {
+        SetScreen((int)screen);
+    }
+
     /// <summary>
     /// Screen codes: -1 hides everything, 0 main menu, 1 scoreboard or win screen, 2 and 5
     /// settings, 3 game over, 4 end of round, 6 and 7 team A or B pick, 8 team pick, 9 weapons, 10
     /// end-game menu. Every reference is null-checked, so scenes may leave unused panels
     /// unassigned.
     /// </summary>
-    public void SetScreen(IngameScreens screen)
-    {
-        SetScreen((int)screen);
-    }
-
     public void SetScreen(int i)
     {
         // curScreen is set before the game-over early returns, so it can name a screen that was

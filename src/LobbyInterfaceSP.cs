@@ -227,16 +227,16 @@ public class LobbyInterfaceSP : MonoBehaviour {
         catch { }
     }
 
-    /// <summary>
-    /// Screens: -1 loadout, 0 create, 1 find, 2 leaderboards, 3 settings, 4 region, 5 how to play,
-    /// 6 credits, 7 to 10 character with a team button, 11 login. Any other value stores curScreen
-    /// and leaves every panel as it was.
-    /// </summary>
     public void SetScreen(LobbyScreens screen)
     {
         SetScreen((int)screen);
     }
 
+    /// <summary>
+    /// Screens: -1 loadout, 0 create, 1 find, 2 leaderboards, 3 settings, 4 region, 5 how to play,
+    /// 6 credits, 7 to 10 character with a team button, 11 login. Any other value stores curScreen
+    /// and leaves every panel as it was.
+    /// </summary>
     public void SetScreen(int i)
     {
         curScreen = i;

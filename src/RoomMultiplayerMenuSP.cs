@@ -106,10 +106,17 @@ public class RoomMultiplayerMenuSP : MonoBehaviour
         SyncTeamCountValues();
     }
 
+    /// <summary>
+    /// The scoreboard's team labels show the synced counts.
+    /// </summary>
     public void SyncTeamCountValues()
     {
         team1Count = _team1Count;
         team2Count = _team2Count;
+        if (IngameInterfaceSP.instance)
+        {
+            IngameInterfaceSP.instance.UpdatePlayerCount();
+        }
     }
 
     /// <summary>

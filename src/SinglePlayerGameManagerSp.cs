@@ -209,6 +209,12 @@ public class SinglePlayerGameManagerSP : MonoBehaviour
                 }
             }
         }
+        // A resumed save brings its own loadout. The player then holds exactly the loadout.
+        if (SaveSP.Instance)
+        {
+            ConnectMenuSP.instance.Loadout = SaveSP.Instance.loadout;
+        }
+        WeaponManager.i.HoldLoadout(ConnectMenuSP.instance.Loadout);
 
         if (SaveSP.Instance)
         {
@@ -233,10 +239,7 @@ public class SinglePlayerGameManagerSP : MonoBehaviour
                         AiSpawnerSP.Instance.findObjectModeUI.SetActive(true);
                         AiSpawnerSP.Instance.findObjectModeUI.transform.GetChild(1).GetComponent<Text>().text = "Find " + SaveSP.Instance.remainingObjects + " Objects Hidded In Map To Complete Mission.";
                         AiSpawnerSP.Instance.objectsRemainingText.text = "Object#: " + (numberOfCollectibleObjectsToSpawn - SaveSP.Instance.remainingObjects) + "/" + numberOfCollectibleObjectsToSpawn;
-                        // When resuming from a save, the spawned counter starts at the saved
-                        // remaining count. The header text, however, reports that same value as
-                        // the number still to find.
-                        collectibleObjectSspnawed = SaveSP.Instance.remainingObjects;
+                        collectibleObjectSspnawed = numberOfCollectibleObjectsToSpawn - SaveSP.Instance.remainingObjects;
                     }
                     else
                     {

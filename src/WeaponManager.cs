@@ -509,4 +509,24 @@ public class WeaponManager : MonoBehaviour {
 	{
 		changewep = slot;
 	}
+
+	/// <summary>
+	/// Holds exactly the given weapons, matched by name among the attached ones, the first in hand.
+	/// </summary>
+	public void HoldLoadout(List<WeaponSP> loadout)
+	{
+		allWeapons.Clear();
+		foreach(WeaponSP weapon in loadout)
+		{
+			foreach(WeaponScript attached in availableWeapons)
+			{
+				if(attached.weaponName == weapon.Prefab.GetComponent<WeaponScript>().weaponName)
+					allWeapons.Add(attached);
+			}
+		}
+		foreach(WeaponScript attached in availableWeapons)
+			attached.gameObject.SetActive(false);
+		index = 0;
+		TakeFirstWeapon(allWeapons[index].gameObject);
+	}
 }

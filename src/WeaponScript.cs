@@ -213,6 +213,10 @@ public class WeaponScript : MonoBehaviour
 		{
 			knifeAwake();
 		}
+		if(SaveSP.Instance)
+		{
+			LoadSavedAmmo(SaveSP.Instance);
+		}
 
 		mainCameraT = Camera.main.transform;
 	}
@@ -328,19 +332,52 @@ public class WeaponScript : MonoBehaviour
 		}
 		
 		//reload handling
-		if(ControlFreak2.CF2Input.GetKeyDown(KeyCode.R) && !isReload && machineGun.clips > 0)
+		if(ControlFreak2.CF2Input.GetKeyDown(KeyCode.R) && !isReload)
 		{
-			if(GunType == gunType.MACHINE_GUN && machineGun.bulletsLeft != machineGun.bulletsPerClip)
+			if(GunType == gunType.MACHINE_GUN && machineGun.clips > 0 && machineGun.bulletsLeft != machineGun.bulletsPerClip)
 			{
 				StartCoroutine(machineGunReload());
 			}
-			if(GunType == gunType.SHOTGUN && ShotGun.bulletsLeft != ShotGun.bulletsPerClip)
+			if(GunType == gunType.SHOTGUN && ShotGun.clips > 0 && ShotGun.bulletsLeft != ShotGun.bulletsPerClip)
 			{
 				StartCoroutine(shotGunReload());
 			}
 		}
 	}
 	
+	/// <summary>
+	/// A resumed save gives back its ammo: the first two held guns that fire bullets get their
+	/// bullets and clips, a grenade launcher its grenades.
+	/// </summary>
+	private void LoadSavedAmmo(SaveSP save)
+	{
+		if(GunType == gunType.GRENADE_LAUNCHER)
+		{
+			grenadeLauncher.ammoCount = save.nadeCount;
+			return;
+		}
+		int gun = 0;
+		foreach(WeaponScript held in WeaponManager.i.allWeapons)
+		{
+			if(held == this)
+				break;
+			if(held.GunType == gunType.MACHINE_GUN || held.GunType == gunType.SHOTGUN)
+				gun++;
+		}
+		if(gun > 1 || !WeaponManager.i.allWeapons.Contains(this))
+			return;
+		if(GunType == gunType.MACHINE_GUN)
+		{
+			machineGun.bulletsLeft = gun == 0 ? save.gunOneBullets : save.gunTwoBullets;
+			machineGun.clips = gun == 0 ? save.gunOneClips : save.gunTwoClips;
+		}
+		if(GunType == gunType.SHOTGUN)
+		{
+			ShotGun.bulletsLeft = gun == 0 ? save.gunOneBullets : save.gunTwoBullets;
+			ShotGun.clips = gun == 0 ? save.gunOneClips : save.gunTwoClips;
+		}
+	}
+
 	//machine gun part
 	private void machineGunAwake()
 	{
@@ -792,7 +829,6 @@ public class WeaponScript : MonoBehaviour
 		
 		yield return new WaitForSeconds(ShotGun.reloadTime);
 		
-		// When clips is 0 here, isReload stays true and the shotgun stays locked in reload.
 		if(ShotGun.clips > 0)
 		{
 			// Same bullet-for-bullet refill as the machine gun: clips holds loose rounds, not

@@ -355,10 +355,12 @@ namespace UnityEngine
             set { defaultSkin = value ?? new GUISkin(); }
         }
 
-        public static void Label(Rect position, string text) { Engine.guiLines.Add(text); }
-        public static void Label(Rect position, string text, GUIStyle style) { Engine.guiLines.Add(text); }
-        public static void Box(Rect position, string text) { Engine.guiLines.Add(text); }
-        public static void Box(Rect position, string text, GUIStyle style) { Engine.guiLines.Add(text); }
+        // Text drawn fully transparent is not seen, so it is not kept.
+        internal static void Draw(string text) { if (color.a > 0.01f) Engine.guiLines.Add(text); }
+        public static void Label(Rect position, string text) { Draw(text); }
+        public static void Label(Rect position, string text, GUIStyle style) { Draw(text); }
+        public static void Box(Rect position, string text) { Draw(text); }
+        public static void Box(Rect position, string text, GUIStyle style) { Draw(text); }
     }
 
     public static class GUILayout
@@ -367,8 +369,8 @@ namespace UnityEngine
         public static void EndArea() { }
         public static void BeginVertical(params GUILayoutOption[] options) { }
         public static void EndVertical() { }
-        public static void Box(string text, params GUILayoutOption[] options) { Engine.guiLines.Add(text); }
-        public static void Label(string text, params GUILayoutOption[] options) { Engine.guiLines.Add(text); }
+        public static void Box(string text, params GUILayoutOption[] options) { GUI.Draw(text); }
+        public static void Label(string text, params GUILayoutOption[] options) { GUI.Draw(text); }
         public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
         public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
     }
