@@ -390,7 +390,7 @@ namespace PlayerHost
             game.ReloadingSprite = Ui.Add<Image>("ReloadingSprite", hud);
             game.winSound = Ui.Sound("Win", 2);
             game.looseSound = Ui.Sound("Lose", 2);
-            game.unlockedMessage = Ui.Text("unlockedMessage", canvas, "New content unlocked!", false).gameObject;
+            game.unlockedMessage = Panel("unlockedMessage", canvas, "New content unlocked!");
             Camera roomCam = Ui.Add<Camera>("roomCam");
             roomCam.enabled = false;
             game.roomCam = roomCam;
@@ -403,15 +403,21 @@ namespace PlayerHost
 
             SingleplayerWinScreenSP results = Ui.Add<SingleplayerWinScreenSP>("Results", canvas);
             game.winScreen = Ui.Obj("winScreen", results.transform, false);
-            results.bestTimeText = Ui.Text("bestTimeText", game.winScreen.transform).gameObject;
-            results.killsText = Ui.Text("killsText", game.winScreen.transform).gameObject;
-            results.winIon = Ui.Obj("winIon", game.winScreen.transform);
+            Ui.Text("Label", game.winScreen.transform, "Mission complete");
+            results.bestTimeText = Ui.Text("bestTimeText", results.transform).gameObject;
+            results.killsText = Ui.Text("killsText", results.transform).gameObject;
+            results.winIon = Ui.Obj("winIon", results.transform, false);
             results.winIon.AddComponent<Image>().sprite = Ui.Sprite("Win");
-            results.looseIcon = Ui.Obj("looseIcon", game.winScreen.transform);
+            results.looseIcon = Ui.Obj("looseIcon", results.transform, false);
             results.looseIcon.AddComponent<Image>().sprite = Ui.Sprite("Lose");
-            Ui.Button(ButtonActionSP.ContinueToNextMap, game.winScreen.transform);
-            Ui.Button(ButtonActionSP.RestartSp, game.winScreen.transform);
-            Ui.Button(ButtonActionSP.IngameDisconnect, game.winScreen.transform);
+            // The end screen: the win screen in a campaign with a mission to come, else the
+            // unlocked message; each has the buttons.
+            foreach (GameObject end in new[] { game.winScreen, game.unlockedMessage })
+            {
+                Ui.Button(ButtonActionSP.ContinueToNextMap, end.transform);
+                Ui.Button(ButtonActionSP.RestartSp, end.transform);
+                Ui.Button(ButtonActionSP.IngameDisconnect, end.transform);
+            }
 
             game.collectibleObjects = new[] { Prefabs.Collectible };
             Transform places = Ui.Obj("CollectiblePlaces").transform;
@@ -429,7 +435,7 @@ namespace PlayerHost
             for (int i = 0; i < 3; i++)
             {
                 spawner.spawnPoints[i] = Ui.Obj("SpawnPoint" + (i + 1), spawner.transform).transform;
-                spawner.spawnPoints[i].position = new Vector3(15 * (i - 1), 0, 30);
+                spawner.spawnPoints[i].position = new Vector3(10 * (i - 1), 0, 20);
             }
             spawner.findObjectModeUI = Ui.Obj("findObjectModeUI", hud, false);
             Ui.Text("Hint", spawner.findObjectModeUI.transform, "Objects are hidden in the map");
@@ -461,6 +467,7 @@ namespace PlayerHost
             Ui.Click("NextQuality", settings.transform, setting.SetNextQualityLevel);
 
             tabmenuspSP tab = Ui.Add<tabmenuspSP>("tabmenu", canvas);
+            Ui.Text("Paused", tab.transform, "Paused");
             Ui.Click("Resume", tab.transform, tab.Resume);
             Ui.Click("Settings", tab.transform, tab.OpenSettings);
             Ui.Click("Leave", tab.transform, tab.IngameDisconnect);

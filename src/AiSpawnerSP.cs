@@ -174,7 +174,7 @@ public class AiSpawnerSP : SingletonSP<AiSpawnerSP>
         foreach (string entry in wave.Ai)
         {
             XmlWaveAiSP ai = JsonUtility.FromJson<XmlWaveAiSP>(entry);
-            GameObject prefab = Array.Find(enemies, e => e.name == ai.prefab);
+            GameObject prefab = Array.Find(zombiePrefabs, e => e.name == ai.prefab) ?? Array.Find(soldierPrefabs, e => e.name == ai.prefab);
             for (int i = 0; i < ai.numberToSpawn && prefab; i++)
             {
                 waveQueue.Enqueue(prefab);
