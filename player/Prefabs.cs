@@ -177,6 +177,7 @@ namespace PlayerHost
                 w.grenadeLauncher.ammoCount = 3;
                 w.knife.bullet = shot ? shot.transform : null;
                 w.knife.delayTime = 0.2f;
+                w.singleFire = type == WeaponScript.gunType.KNIFE;
                 w.Recoil = true;
                 go.AddComponent<Animation>();
                 WeaponAnimation animation = go.AddComponent<WeaponAnimation>();
