@@ -515,14 +515,14 @@ namespace PlayerHost
             {
                 Ui.Button(action, ingame.Menu.transform);
             }
-            ingame.Scores = Panel("Scores", root);
+            ingame.Scores = Panel("Scores", ingame.Menu.transform);
             ingame.ScoreBoard = Ui.Add<ScoreBoardSP>("ScoreBoard", ingame.Scores.transform);
             ingame.ScoreBoard.TeamAName = Ui.Text("TeamAName", ingame.ScoreBoard.transform);
             ingame.ScoreBoard.TeamBName = Ui.Text("TeamBName", ingame.ScoreBoard.transform);
             ingame.ScoreBoard.TeamAContent = Ui.Obj("TeamAContent", ingame.ScoreBoard.transform).transform;
             ingame.ScoreBoard.TeamBContent = Ui.Obj("TeamBContent", ingame.ScoreBoard.transform).transform;
             ingame.ScoreBoard.ScorePlayerSlot = Prefabs.ScorePlayerSlot;
-            ingame.ScoresDM = Panel("ScoresDM", root);
+            ingame.ScoresDM = Panel("ScoresDM", ingame.Menu.transform);
             ingame.DMBoard = Ui.Add<ScoreboardDMSP>("DMBoard", ingame.Scores.transform);
             ingame.DMBoard.ScrollContent = Ui.Obj("ScrollContent", ingame.DMBoard.transform).transform;
             ingame.DMBoard.ScorePlayerSlot = Prefabs.ScorePlayerSlot;

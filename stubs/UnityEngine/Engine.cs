@@ -251,7 +251,8 @@ namespace UnityEngine
 
         internal static void LoadNow(string scene)
         {
-            foreach (GameObject go in LiveObjects().Where(g => g.transform.parent == null && !g.keep)) Destroy(go, true);
+            // The scene's roots go last made first.
+            foreach (GameObject go in LiveObjects().Where(g => g.transform.parent == null && !g.keep).Reverse()) Destroy(go, true);
             activeScene = scene;
             loading = true;
             try
