@@ -12,6 +12,23 @@ public class MatchTests
     static bool Over() { return Play.Over(); }
 
     [Fact]
+    public void ThePlayerHoldsTheLoadoutOfItsEnemyType()
+    {
+        using (var s = Match("SpTime", "ImZombie", matchTime: 10))
+        {
+            Assert.Equal(new[] { "ZombieClaws" }, WeaponManager.i.allWeapons.ConvertAll(w => w.weaponName).ToArray());
+            Assert.Contains("Icon: ZombieClawsIcon", s.Show());
+            Play.Until(s, () => AiSpawnerSP.Instance.aiAlive.Count == 2, 5);
+            Assert.All(AiSpawnerSP.Instance.aiAlive, ai => Assert.StartsWith("Soldier", ai.name));
+        }
+        using (var s = Match("SpTime", "Humans", matchTime: 10))
+        {
+            Assert.Equal(new[] { "Knife", "Pistol", "M4", "Shotgun", "GrenadeLauncher" }, WeaponManager.i.allWeapons.ConvertAll(w => w.weaponName).ToArray());
+            Assert.Equal(5, ConnectMenuSP.instance.Loadout.Count);
+        }
+    }
+
+    [Fact]
     public void AKillMatchIsWonAndUnlocksTheNextMap()
     {
         using (var s = Match("SpKill a number of zombies"))
