@@ -768,7 +768,7 @@ public class MenuButtonSP : MonoBehaviour, IPointerClickHandler
     /// <summary>
     /// The one-second wait runs on scaled time, so it only ends while Time.timeScale is above zero.
     /// </summary>
-    IEnumerator _IngameDisconnect()
+    public static IEnumerator _IngameDisconnect()
     {
         yield return new WaitForSeconds(1);
         // A campaign mission exits to LOGIN with ConnectMenuSP destroyed, free play exits to the

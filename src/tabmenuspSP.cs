@@ -61,34 +61,18 @@ public class tabmenuspSP : MonoBehaviour
 
     public void IngameDisconnect()
     {
+        FeedbackSP.ShowPopup("LOADING", 10);
+        FeedbackSP.instance.Loading.SetActive(true);
         SinglePlayerGameManagerSP.Instance.StartCoroutine(_IngameDisconnect());
     }
 
     /// <summary>
-    /// Time runs again first. A campaign mission exits to LOGIN with ConnectMenuSP destroyed, free
-    /// play exits to the single-player menu, and a scene without a game manager exits to "Main".
+    /// Leaves the match as the in-game disconnect button does, with time running again first so
+    /// its wait ends even from the pause menu.
     /// </summary>
     public IEnumerator _IngameDisconnect()
     {
         Time.timeScale = 1;
-        FeedbackSP.ShowPopup("LOADING", 10);
-        FeedbackSP.instance.Loading.SetActive(true);
-        yield return new WaitForSeconds(1);
-        if (SinglePlayerGameManagerSP.Instance)
-        {
-            if (!string.IsNullOrEmpty(MissionHandler.m_curMissionID))
-            {
-                Destroy(ConnectMenuSP.instance.gameObject);
-                Application.LoadLevel("LOGIN");
-            }
-            else
-            {
-                Application.LoadLevel("Singleplayer menu");
-            }
-        }
-        else
-        {
-            Application.LoadLevel("Main");
-        }
+        return MenuButtonSP._IngameDisconnect();
     }
 }
