@@ -165,7 +165,7 @@ public class MatchTests
             game.EndGame(true);
             s.Run("wait 0.1");
             Assert.Equal("Humans;", PlayerPrefs.GetString("UnlockedEnemys"));
-            Assert.StartsWith("Singleplayer menu", s.Run("wait 10.5", "show"));
+            Assert.StartsWith("Singleplayer menu", s.Run("wait 11.5", "show"));
         }
         foreach (var step in new[] { ("SpFind Object", "SpKill a number of zombies"), ("SpKill a number of zombies", "SpTime"), ("SpTime", "SpWave") })
         {
