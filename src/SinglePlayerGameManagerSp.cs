@@ -212,7 +212,7 @@ public class SinglePlayerGameManagerSP : MonoBehaviour
         // A resumed save brings its own loadout. The player then holds exactly the loadout.
         if (SaveSP.Instance)
         {
-            ConnectMenuSP.instance.Loadout = SaveSP.Instance.loadout;
+            ConnectMenuSP.instance.Loadout = new List<WeaponSP>(SaveSP.Instance.loadout);
         }
         WeaponManager.i.HoldLoadout(ConnectMenuSP.instance.Loadout);
 
