@@ -62,12 +62,6 @@ namespace UnityEngine
             transform.position = to;
             velocity = Time.deltaTime > 0 ? (to - from) / Time.deltaTime : Vector3.zero;
         }
-
-        public bool SimpleMove(Vector3 speed)
-        {
-            Move(speed * Time.deltaTime + Vector3.up * -1);
-            return isGrounded;
-        }
     }
 
     public class Rigidbody : Component
@@ -204,10 +198,9 @@ namespace UnityEngine
         }
     }
 
-    public class Light : Behaviour
-    {
-        public float intensity = 1;
-    }
+
+
+    public class Light : Behaviour { }
 
     public class ParticleSystem : Component
     {
@@ -221,7 +214,6 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length;
-        public WrapMode wrapMode;
 
         public AnimationClip() { }
         public AnimationClip(string name, float length)
@@ -281,12 +273,9 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1;
         public bool loop;
-        public bool playOnAwake = true;
 
         public bool isPlaying { get { return clip && (loop ? playedAt > float.MinValue : Time.time < playedAt + clip.length); } }
         public void Play() { playedAt = Time.time; }
-        public void PlayOneShot(AudioClip c) { clip = c; Play(); }
-        public void Stop() { playedAt = float.MinValue; }
     }
 
     public class AudioListener : Behaviour
@@ -332,7 +321,6 @@ namespace UnityEngine
     {
         readonly Dictionary<string, GUIStyle> styles = new Dictionary<string, GUIStyle>();
         public GUIStyle box = new GUIStyle();
-        public GUIStyle label = new GUIStyle();
 
         public GUIStyle GetStyle(string styleName)
         {
@@ -370,7 +358,6 @@ namespace UnityEngine
         public static void BeginVertical(params GUILayoutOption[] options) { }
         public static void EndVertical() { }
         public static void Box(string text, params GUILayoutOption[] options) { GUI.Draw(text); }
-        public static void Label(string text, params GUILayoutOption[] options) { GUI.Draw(text); }
         public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
         public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
     }

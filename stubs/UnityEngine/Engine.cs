@@ -44,18 +44,6 @@ namespace UnityEngine
 
         // --- messages ---
 
-        internal static MethodInfo FindMethod(Type type, string name, int parameters)
-        {
-            for (Type t = type; t != null && t != typeof(Component); t = t.BaseType)
-            {
-                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (m.Name == name && m.GetParameters().Length == parameters) return m;
-                }
-            }
-            return null;
-        }
-
         static MethodInfo FindReceiver(Type type, string name, object arg)
         {
             string key = type.FullName + "." + name + "/" + (arg == null ? "" : arg.GetType().FullName);
@@ -311,18 +299,6 @@ namespace UnityEngine
             c.destroyed = true;
         }
 
-        internal static void DestroyLater(Object obj, float t)
-        {
-            var helper = EngineHost.Helper();
-            helper.StartCoroutine(DestroyAfter(obj, t));
-        }
-
-        static IEnumerator DestroyAfter(Object obj, float t)
-        {
-            yield return new WaitForSeconds(t);
-            Destroy(obj, false);
-        }
-
         // --- the serializer's defaults ---
 
         /// <summary>
@@ -460,7 +436,6 @@ namespace UnityEngine
     /// </summary>
     public static class EngineHost
     {
-        static GameObject helper;
         public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         public static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
         public static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
@@ -512,16 +487,6 @@ namespace UnityEngine
         internal static void EndFrame() { keysDown.Clear(); }
 
         public static IEnumerable<GameObject> Objects() { return Engine.LiveObjects(); }
-
-        internal static MonoBehaviour Helper()
-        {
-            if (!helper)
-            {
-                helper = new GameObject("EngineHelper");
-                helper.keep = true;
-            }
-            return helper.GetComponent<MonoBehaviour>() ?? helper.AddComponent<MonoBehaviour>();
-        }
 
         /// <summary>Destroys every object and forgets every scene, for a fresh start in the same process.</summary>
         public static void Reset()

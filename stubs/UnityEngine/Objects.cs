@@ -31,7 +31,6 @@ namespace UnityEngine
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         public static void Destroy(Object obj) { Engine.Destroy(obj, false); }
-        public static void Destroy(Object obj, float t) { Engine.DestroyLater(obj, t); }
         public static void DestroyImmediate(Object obj) { Engine.Destroy(obj, true); }
         public static void DontDestroyOnLoad(Object target)
         {
@@ -55,15 +54,10 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return Engine.Instantiate(original, null, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return Engine.Instantiate(original, null, parent); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return Engine.Instantiate(original, Tuple.Create(position, rotation), null);
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return Engine.Instantiate(original, Tuple.Create(position, rotation), parent);
         }
     }
 
@@ -157,11 +151,6 @@ namespace UnityEngine
         {
             return Engine.LiveObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
         }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.LiveObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
-        }
     }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -248,8 +237,6 @@ namespace UnityEngine
             return new Vector3(s.x == 0 ? 0 : l.x / s.x, s.y == 0 ? 0 : l.y / s.y, s.z == 0 ? 0 : l.z / s.z);
         }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public void Translate(Vector3 d) { position += rotation * d; }
-        public void Rotate(float x, float y, float z) { localRotation = localRotation * Quaternion.Euler(x, y, z); }
         public void LookAt(Transform target) { LookAt(target.position); }
         public void LookAt(Vector3 worldPosition) { rotation = Quaternion.LookRotation(worldPosition - position); }
 
@@ -277,7 +264,6 @@ namespace UnityEngine
             parentTransform.children.Remove(this);
             parentTransform.children.Add(this);
         }
-        public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
         public Transform GetChild(int index) { return children[index]; }
         public Transform Find(string n)
         {
@@ -326,24 +312,7 @@ namespace UnityEngine
         public bool useGUILayout = true;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-        public Coroutine StartCoroutine(string methodName)
-        {
-            var m = Engine.FindMethod(GetType(), methodName, 0);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null));
-        }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
-        public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, routine); }
         public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
-        public void Invoke(string methodName, float time)
-        {
-            StartCoroutine(InvokeLater(methodName, time));
-        }
-        IEnumerator InvokeLater(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Engine.Call(this, methodName, null, false);
-        }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -390,7 +359,4 @@ namespace UnityEngine
     public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
     public class HideInInspector : Attribute { }
     public class SerializeField : Attribute { }
-    public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 }

@@ -14,8 +14,6 @@ namespace UnityEngine
         public const float frameLength = 1f / 60f;
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get { return frameLength; } }
-        public static float fixedDeltaTime { get { return deltaTime; } }
         public static float realtimeSinceStartup { get; private set; }
         public static float timeScale { get; set; } = 1;
         public static int frameCount { get; private set; }
@@ -32,7 +30,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
         public static void LogException(Exception e)
         {
@@ -45,20 +42,16 @@ namespace UnityEngine
     {
         public static string absoluteURL { get { return ""; } }
         public static string loadedLevelName { get { return Engine.activeScene; } }
-        public static int loadedLevel { get { return Engine.sceneOrder.IndexOf(Engine.activeScene); } }
         public static string persistentDataPath { get { return PlayerPrefs.Folder; } }
-        public static bool isPlaying { get { return true; } }
         public static void LoadLevel(string name) { Engine.RequestLoad(name); }
         public static void OpenURL(string url) { Console.WriteLine("Browser opens: " + url); }
         public static void ExternalEval(string script) { Console.WriteLine("Browser runs: " + script); }
         public static void Quit() { EngineHost.quitRequested = true; }
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get { return Engine.pendingLoad == null; } }
-        public bool allowSceneActivation = true;
-    }
+
+
+    public class AsyncOperation : YieldInstruction { }
 
     public static class Screen
     {

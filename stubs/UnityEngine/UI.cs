@@ -21,7 +21,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { AddCall(call, null); }
         public void AddPersistentListener<T>(UnityAction<T> call, T argument) { AddCall(call, argument); }
-        public void RemoveAllListeners() { calls.Clear(); arguments.Clear(); }
         void AddCall(Delegate call, object argument)
         {
             calls.Add(call);
@@ -89,7 +88,6 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public Sprite sprite { get; set; }
-        public float fillAmount = 1;
     }
 
     public class Text : MaskableGraphic
@@ -99,7 +97,6 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour
     {
-        public bool interactable = true;
     }
 
     public class Button : Selectable
@@ -149,7 +146,6 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static Scene GetActiveScene() { return new Scene { name = Engine.activeScene }; }
-        public static void LoadScene(string sceneName) { Engine.RequestLoad(sceneName); }
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             Engine.RequestLoad(sceneName);
