@@ -102,7 +102,7 @@ namespace UnityEngine
         internal static void Deactivate(Component c)
         {
             if (c is Behaviour b && b.enabled && c.awoken) Call(c, "OnDisable", null, false);
-            if (c is MonoBehaviour mb) StopCoroutines(mb, null);
+            if (c is MonoBehaviour mb) StopCoroutines(mb);
         }
 
         // --- coroutines ---
@@ -122,12 +122,9 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
-            foreach (Coroutine co in coroutines.Where(c => c.owner == (object)owner))
-            {
-                if (routine == null || co.stack.Contains(routine)) co.stopped = true;
-            }
+            foreach (Coroutine co in coroutines.Where(c => c.owner == (object)owner)) co.stopped = true;
         }
 
         static void Step(Coroutine co)
