@@ -403,7 +403,6 @@ namespace PlayerHost
 
             SingleplayerWinScreenSP results = Ui.Add<SingleplayerWinScreenSP>("Results", canvas);
             game.winScreen = Ui.Obj("winScreen", results.transform, false);
-            Ui.Text("Label", game.winScreen.transform, "Mission complete");
             results.bestTimeText = Ui.Text("bestTimeText", results.transform).gameObject;
             results.killsText = Ui.Text("killsText", results.transform).gameObject;
             results.winIon = Ui.Obj("winIon", results.transform, false);

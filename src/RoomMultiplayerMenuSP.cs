@@ -11,10 +11,22 @@ public class RoomMultiplayerMenuSP : MonoBehaviour
 {
     public static RoomMultiplayerMenuSP instance;
     /// <summary>
-    /// The weapon slots "[WEP01]" to "[WEP10]" the match allows; WeaponManager switches only to
-    /// those.
+    /// The weapon slots "[WEP01]" to "[WEP10]" the match allows that hold one of the player's
+    /// weapons; WeaponManager switches only to those.
     /// </summary>
-    public static string Awooledweops = string.Empty;
+    public static string Awooledweops
+    {
+        get
+        {
+            string held = string.Empty;
+            for (int slot = 1; instance && WeaponManager.i && slot <= WeaponManager.i.allWeapons.Count; slot++)
+            {
+                string name = "[WEP" + slot.ToString("00") + "]";
+                if (instance.allowedWeapons.Contains(name)) held += name;
+            }
+            return held;
+        }
+    }
     /// <summary>
     /// The live mouse sensitivity: FPSMouseLook turns by it, WeaponScript halves it while aiming.
     /// </summary>
@@ -48,7 +60,6 @@ public class RoomMultiplayerMenuSP : MonoBehaviour
     void Awake()
     {
         instance = this;
-        Awooledweops = allowedWeapons;
         // The same rule as SettingSP: a saved 0 counts as nothing saved.
         float saved = PlayerPrefs.GetFloat("sensitivity");
         sens = saved != 0 ? Mathf.Clamp(saved, 0.1f, 10.0f) : 1.5f;

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The player's health. A hit restarts the regen countdown; when it runs out the health is full
-/// again. At zero health the match is lost.
+/// again. At zero health the match is lost and the player is out of play.
 /// </summary>
 public class SinglePlayerDamageSP : MonoBehaviour
 {
@@ -41,6 +41,7 @@ public class SinglePlayerDamageSP : MonoBehaviour
         {
             SinglePlayerGameManagerSP.Instance.healthRegenCountdown.SetActive(false);
             SinglePlayerGameManagerSP.Instance.EndGame(false);
+            gameObject.SetActive(false);
             return;
         }
         StartCoroutine(Regenerate());

@@ -138,6 +138,10 @@ public class CombatTests
             Assert.Equal("Shotgun", Held().weaponName);
             s.Run("hold N 0.02", "wait 1");
             Assert.Equal("M4", Held().weaponName);
+            s.Run("key 1", "wait 1", "hold N 0.02", "wait 1");
+            Assert.Equal("GrenadeLauncher", Held().weaponName);
+            s.Run("axis \"Mouse ScrollWheel\" 1", "axis \"Mouse ScrollWheel\" 0", "wait 1");
+            Assert.Equal("Knife", Held().weaponName);
             s.Run("click weaponsAvailableGrid/WeaponSlot(Clone)", "wait 1");
             Assert.Equal("Knife", Held().weaponName);
             Assert.Contains("Selection: Selected", s.Show().Split("KnifeIcon")[1].Split('\n')[1]);
@@ -149,7 +153,12 @@ public class CombatTests
     {
         using (var s = Quiet())
         {
-            RoomMultiplayerMenuSP.Awooledweops = "[WEP01][WEP03][WEP10]";
+            string shown = s.Run("key 6", "show", "wait 1", "key 2", "wait 1");
+            Assert.Contains("GUI: This Weapon Is Disabled In This Room !!!", shown);
+            Assert.DoesNotContain("Exception", shown);
+            Assert.Equal("Pistol", Held().weaponName);
+            s.Run("key 1", "wait 1");
+            RoomMultiplayerMenuSP.instance.allowedWeapons = "[WEP01][WEP03][WEP10]";
             Assert.Contains("GUI: This Weapon Is Disabled In This Room !!!", s.Run("key 2", "show"));
             Assert.Equal("Knife", Held().weaponName);
             WeaponManager.i.HoldLoadout(GameResourcesSP.instance.GameWeapons.Take(10).ToList());
@@ -244,20 +253,43 @@ public class CombatTests
     }
 
     [Fact]
-    public void HealthComesBackAfterTheCountdownAndZeroLosesTheMatch()
+    public void HealthComesBackTenSecondsAfterTheLastHit()
     {
         using (var s = Quiet())
         {
             SinglePlayerDamageSP health = Player().GetComponent<SinglePlayerDamageSP>();
             health.DoDamage(30);
-            Assert.Contains("hpText: 70", s.Run("wait 5", "show"));
-            Assert.Matches("healthRegenCountdown: [56]\n", s.Show());
-            Assert.Contains("hpText: 100", s.Run("wait 6", "show"));
-            health.DoDamage(150);
+            s.Run("wait 4");
+            health.DoDamage(10);
+            Assert.Contains("healthRegenCountdown: 10\n", s.Show());
+            Assert.Contains("hpText: 60", s.Run("wait 7", "show"));
+            Assert.Matches("healthRegenCountdown: [34]\n", s.Show());
+            Assert.Contains("hpText: 100", s.Run("wait 3.5", "show"));
+            Assert.DoesNotContain("healthRegenCountdown", s.Show());
+        }
+    }
+
+    [Fact]
+    public void APlayerKilledLosesTheMatchAndIsOutOfPlay()
+    {
+        using (var s = Quiet())
+        {
+            GameObject player = Player();
+            SinglePlayerDamageSP health = player.GetComponent<SinglePlayerDamageSP>();
+            AISP zombie = Enemy(2);
+            Play.Until(s, () => health.health == 0, 30);
             s.Run("wait 0.1");
-            Assert.Equal(0, health.health);
             Assert.True(SinglePlayerGameManagerSP.Instance.gameOver);
             Assert.False(SinglePlayerGameManagerSP.Instance.wonGame);
+            Vector3 position = player.transform.position;
+            int zombieHealth = zombie.health;
+            int index = WeaponManager.i.index;
+            string shown = s.Run("hold W 1", "hold Mouse0 2", "key 3", "wait 1", "show");
+            Assert.Equal(position, player.transform.position);
+            Assert.Equal(zombieHealth, zombie.health);
+            Assert.Equal(index, WeaponManager.i.index);
+            Assert.Contains("upgradePointsText: $ 1000", shown);
+            Assert.Equal(0, PlayerPrefs.GetInt("KillZombie"));
         }
     }
 
@@ -285,6 +317,8 @@ public class CombatTests
             Player().GetComponent<WeaponPickUp>().pickUpStyle = WeaponPickUp.PickUpStyle.Add;
             s.Run("hold W 0.4", "wait 0.5", "key F", "wait 1");
             Assert.Equal(6, WeaponManager.i.allWeapons.Count);
+            Assert.Equal("AK47", Held().weaponName);
+            s.Run("key 1", "wait 1", "key 6", "wait 1");
             Assert.Equal("AK47", Held().weaponName);
 
             WeaponScript m4 = WeaponManager.i.allWeapons.Single(w => w.weaponName == "M4");

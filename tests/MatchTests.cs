@@ -209,7 +209,7 @@ public class MatchTests
             string shown = s.Run("wait 0.1", "show");
             Assert.Equal(2, PlayerPrefs.GetInt("Mission1State"));
             Assert.Equal(0, PlayerPrefs.GetInt("Mission2State"));
-            Assert.Contains("Label: Mission complete", shown);
+            Assert.Contains("winIon: Win", shown);
             s.Run("click winScreen/ContinueToNextMap", "wait 0.1");
             Assert.Equal("2", MissionHandler.m_curMissionID);
             Assert.Equal("SpKill a number of zombies", ConnectMenuSP.instance.gameMode);

@@ -117,10 +117,11 @@ namespace UnityEngine
         {
             if (value == activeSelfFlag) return;
             bool before = activeInHierarchy;
+            List<GameObject> wasActive = transform.Subtree(false).ToList();
             activeSelfFlag = value;
             bool after = activeInHierarchy;
             if (!live || before == after) return;
-            foreach (Component c in transform.Subtree(false).SelectMany(go => go.components.ToList()))
+            foreach (Component c in (after ? transform.Subtree(false) : wasActive).SelectMany(go => go.components.ToList()))
             {
                 if (after && c.gameObject.activeInHierarchy) Engine.Activate(c);
                 else if (!after) Engine.Deactivate(c);
