@@ -46,6 +46,8 @@ namespace PlayerHost
                     spot.Level = Ui.Text("Level", go.transform);
                     spot.Kills = Ui.Text("Kills", go.transform);
                     spot.Deaths = Ui.Text("Deaths", go.transform);
+                    spot.GamesPlayed = Ui.Text("GamesPlayed", go.transform);
+                    spot.GamesWon = Ui.Text("GamesWon", go.transform);
                     return go;
                 }));
             }

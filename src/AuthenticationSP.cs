@@ -85,6 +85,27 @@ public class AuthenticationSP : MonoBehaviour
             PlayerPrefs.SetInt("GamesPlayed", MyAccount.gamesPlayed);
         }
     }
+
+    /// <summary>
+    /// Posts the player's single-player stats, then shows the single-player leaderboard.
+    /// </summary>
+    public IEnumerator ShowSpLeaderboard()
+    {
+        LoginInterfaceSP.instance.profileSingleplayerPanel.SetActive(false);
+
+        WWWForm form5 = new WWWForm();
+        form5.AddField("email", AuthenticationSP.instance.MyAccount.username);
+        form5.AddField("KillSoldier", AuthenticationSP.instance.MyAccount.KillSoldierSp);
+        form5.AddField("TotalDeath", AuthenticationSP.instance.MyAccount.TotalDeathSp);
+
+        WWW www5 = new WWW("http://www.game-portal.example/database/allgames/SetSpStats.php", form5);
+        yield return www5;
+        Debug.Log(www5.text);
+
+        GetLeaderboard("Sp");
+        isGoingSpLeaderboard = false;
+    }
+
     public void GetLeaderboard(string type)
     {
         StartCoroutine(_GetLeaderboard(type));
@@ -507,22 +528,7 @@ public class AuthenticationSP : MonoBehaviour
                 }
                 else if (isGoingSpLeaderboard)
                 {
-
-                    LoginInterfaceSP.instance.profileSingleplayerPanel.SetActive(false);
-
-                    WWWForm form5 = new WWWForm();
-                    form5.AddField("email", AuthenticationSP.instance.MyAccount.username);
-                    form5.AddField("KillSoldier", AuthenticationSP.instance.MyAccount.KillSoldierSp);
-                    form5.AddField("TotalDeath", AuthenticationSP.instance.MyAccount.TotalDeathSp);
-
-                    WWW www5 = new WWW("http://www.game-portal.example/database/allgames/SetSpStats.php", form5);
-                    yield return www5;
-                    Debug.Log(www5.text);
-
-                    GetLeaderboard("Sp");
-                    isGoingSpLeaderboard = false;
-
-                    
+                    yield return StartCoroutine(ShowSpLeaderboard());
                 }
                 else if (isSubmittingScore)
                 {

@@ -170,11 +170,13 @@ public class LoginInterfaceSP : MonoBehaviour {
                 }
 
                 // With no logged-in username, this falls back to the login screen and flags that
-                // the player was heading to the leaderboard.
+                // the player was heading to the leaderboard; an account sees the board at once.
                 if (string.IsNullOrEmpty(AuthenticationSP.instance.MyAccount.username)) {
                     SetScreen (0);
                     instance.gameObject.SetActive (true);
                     AuthenticationSP.instance.isGoingSpLeaderboard = true;
+                } else if (!AuthenticationSP.instance.MyAccount.IsGuest) {
+                    AuthenticationSP.instance.StartCoroutine (AuthenticationSP.instance.ShowSpLeaderboard ());
                 }
                 break;
         }

@@ -38,6 +38,11 @@ public class SingleplayerCreateMenuSP : MonoBehaviour
         {
             ConnectMenuSP.instance.gameMode = "SpFind Object";
         }
+        // The last enemy comes back before its last mode is checked against its lists.
+        if (PlayerPrefs.HasKey("LastSpEnemy"))
+        {
+            ConnectMenuSP.instance.enemyType = PlayerPrefs.GetString("LastSpEnemy");
+        }
         Refresh();
         // The last mode comes back: its button replays its click in Start, as the enemy buttons
         // do for the last enemy.

@@ -150,6 +150,17 @@ public class LoginTests
         }
         using (var s = new Session())
         {
+            Post("Register.php", "email", "top@b.example", "username", "top@b.example", "password", "pw");
+            Post("SetSpStats.php", "email", "top@b.example", "KillSoldier", "50", "TotalDeath", "1");
+            Register(s, "a@b.example", "pw", "pw");
+            string rows = s.Run("click LeaderboardSp", "wait 1", "show");
+            Assert.Contains("Playername: top", rows);
+            Assert.True(rows.IndexOf("Playername: top") < rows.IndexOf("Playername: a\n"));
+            Post("Register.php", "email", "late@b.example", "username", "late@b.example", "password", "pw");
+            Assert.Contains("Playername: late", s.Run("click LeaderboardSp", "wait 1", "show"));
+        }
+        using (var s = new Session())
+        {
             Post("Register.php", "email", "sub@b.example", "username", "sub@b.example", "password", "pw");
             AuthenticationSP.instance.MyAccount.KillSoldierSp = 5;
             AuthenticationSP.instance.MyAccount.TotalDeathSp = 2;

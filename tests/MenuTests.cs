@@ -57,7 +57,7 @@ public class MenuTests
         using (var s = new Session())
         {
             Post("Register.php", "email", "best@b.example", "username", "best@b.example", "password", "pw");
-            Post("PostStatistics.php", "email", "best@b.example", "planesDestroyed", "9", "gamesWon", "1");
+            Post("PostStatistics.php", "email", "best@b.example", "planesDestroyed", "9", "gamesWon", "1", "gamesPlayed", "3");
             Post("IncrementExperiencePoints.php", "email", "best@b.example", "experience", "1500");
             LogIn(s, "me@b.example");
             PlayerPrefs.SetString("CustomName", "Ace");
@@ -69,7 +69,10 @@ public class MenuTests
             Assert.Contains("killDeathLeaderboard/Label", kills);
             Assert.True(kills.IndexOf("Playername: best") < kills.IndexOf("Playername: me"));
             Assert.Contains("Kills: 9", kills);
-            Assert.Contains("winLossLeaderboard/Label", s.Run("click OpenWinLooseLeaderboard", "wait 0.5", "show"));
+            string wins = s.Run("click OpenWinLooseLeaderboard", "wait 0.5", "show");
+            Assert.Contains("winLossLeaderboard/Label", wins);
+            Assert.Contains("GamesPlayed: 3\nRankingSlot(Clone)/GamesWon: 1\n", wins);
+            Assert.Contains("GamesPlayed: 0\nRankingSlot(Clone)/GamesWon: 0\n", wins);
 
             string worst = s.Run("click GetWorst", "wait 0.5", "show");
             Assert.True(worst.IndexOf("Playername: me") < worst.IndexOf("Playername: best"));
@@ -145,8 +148,10 @@ public class MenuTests
     [Fact]
     public void AnUnlockedChoiceIsSavedAndComesBackWithItsMaps()
     {
+        string dir;
         using (var s = new Session())
         {
+            dir = s.DataDir;
             PlayerPrefs.SetString("UnlockedEnemys", "Humans;");
             PlayerPrefs.SetString("HumansUnlockedGameModes", "SpFind Object;SpTime;");
             PlayerPrefs.SetString("HumansSpTimeUnlockedMaps", ";SpEmpire;;SpDesert;");
@@ -155,10 +160,13 @@ public class MenuTests
             Assert.Equal("Humans", ConnectMenuSP.instance.enemyType);
             s.Run("click TimeToSurvive", "wait 0.1");
             Assert.Equal("SpTime", PlayerPrefs.GetString("LastSpMode"));
-
-            s.Run("load Main", "load Singleplayer menu");
+        }
+        using (var s = new Session(dir))
+        {
+            s.Run("load Singleplayer menu", "wait 0.1");
             Assert.Equal("Humans", ConnectMenuSP.instance.enemyType);
             Assert.Equal("SpTime", ConnectMenuSP.instance.gameMode);
+            Assert.Equal("SpTime", PlayerPrefs.GetString("LastSpMode"));
             string maps = s.Run("click ChooseMapSp", "wait 0.1", "show");
             Assert.Contains("SpEmpire: SpEmpire", maps);
             Assert.Contains("SpDesert: SpDesert", maps);
