@@ -66,6 +66,13 @@ public class RoomMultiplayerMenuSP : MonoBehaviour
         gameMode = ConnectMenuSP.instance.gameMode;
         // The local player counts in team 2 until it picks a team; joining team 1 moves it over.
         _team2Count++;
+    }
+
+    /// <summary>
+    /// The scoreboard is awake by now, so its labels show the counts from the room's start.
+    /// </summary>
+    void Start()
+    {
         SyncTeamCountValues();
     }
 
@@ -141,6 +148,13 @@ public class RoomMultiplayerMenuSP : MonoBehaviour
         {
             localPlayer = new PlayerDataSP { name = playerName };
             playerData[playerName] = localPlayer;
+        }
+        // Leaving team 1 for team 2 moves the count back, as MenuButtonSP moves it on joining team 1.
+        if (localPlayer.teamName == team_1.teamName && teamName == team_2.teamName)
+        {
+            _team1Count--;
+            _team2Count++;
+            SyncTeamCountValues();
         }
         localPlayer.teamName = teamName;
         localPlayer.level = account.level;

@@ -31,6 +31,21 @@ public class RoomTests
             Assert.Contains("TeamBName: Team B: 0", shown);
             Assert.Equal("TeamAbuton", TeamButtonSP.instance.CharacterZ.name);
         }
+        using (var s = Room("TDM"))
+        {
+            string shown = s.Run("key Tab", "show");
+            Assert.Contains("TeamAName: Team A: 0\n", shown);
+            Assert.Contains("TeamBName: Team B: 1\n", shown);
+            s.Run("click Join", "click CharactersA/JoinTeam", "key Tab", "click Join", "click Character/TeamBbuton", "click CharactersB/JoinTeam");
+            Assert.Equal("Team B", Me().teamName);
+            shown = s.Run("key Tab", "show");
+            Assert.Contains("TeamAName: Team A: 0\n", shown);
+            Assert.Contains("TeamBName: Team B: 1\n", shown);
+            shown = s.Run("click Join", "click Character/TeamAbuton", "click CharactersA/JoinTeam", "key Tab", "show");
+            Assert.Equal("Team A", Me().teamName);
+            Assert.Contains("TeamAName: Team A: 1\n", shown);
+            Assert.Contains("TeamBName: Team B: 0\n", shown);
+        }
         using (var s = Room("DM"))
         {
             s.Run("key Tab", "click Join", "click Character/TeamBbuton");
