@@ -64,12 +64,13 @@ public class AiSpawnerSP : SingletonSP<AiSpawnerSP>
         }
         refTime = DateTime.Now.Subtract(DateTime.MinValue).TotalSeconds;
 
-        // A resumed save goes on from where it was: kills made and still to make, the match time
-        // and the time already spent, the wave and its list.
+        // A resumed save goes on from where it was: kills made (enemies spawned and gone) and still
+        // to make, the match time and the time already spent, the wave and its list.
         SaveSP save = SaveSP.Instance;
         if (save)
         {
             kills = save.kills;
+            aiSpawned = save.kills;
             aiToKill = save.kills + save.killRemain;
             matchTimeInSeconds = save.matchTimeInSeconds;
             elapsed = (float)save.spanTime;

@@ -123,12 +123,15 @@ public class LoginTests
     }
 
     [Fact]
-    public void RecoverSendsTheAddress()
+    public void RecoverShowsTheMailSentOrTheConnectionError()
     {
         using (var s = new Session())
         {
-            string shown = s.Run("click Main/Recover", "type RecoverUsername a@b.example", "click DoRecover", "show");
+            Post("Register.php", "email", "a@b.example", "username", "a@b.example", "password", "pw");
+            string shown = s.Run("click Main/Recover", "type RecoverUsername a@b.example", "click DoRecover", "wait 0.1", "show");
             Assert.Contains("Feedback: We have sent you a recovery email", shown);
+            Environment.SetEnvironmentVariable("WWW_HOST", "http://127.0.0.1:9");
+            Assert.Contains("Feedback: Error:", s.Run("click DoRecover", "wait 0.1", "show"));
         }
     }
 

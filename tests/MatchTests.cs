@@ -256,6 +256,7 @@ public class MatchTests
             Fight(s, Over, 60);
             Assert.True(SinglePlayerGameManagerSP.Instance.wonGame);
             Assert.Equal(4, AiSpawnerSP.Instance.kills);
+            Assert.Contains("killsText: Kills: 4", s.Run("wait 0.1", "show"));
         }
     }
 

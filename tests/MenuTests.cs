@@ -59,6 +59,8 @@ public class MenuTests
             Post("Register.php", "email", "best@b.example", "username", "best@b.example", "password", "pw");
             Post("PostStatistics.php", "email", "best@b.example", "planesDestroyed", "9", "gamesWon", "1", "gamesPlayed", "3");
             Post("IncrementExperiencePoints.php", "email", "best@b.example", "experience", "1500");
+            Post("Register.php", "email", "many@b.example", "username", "many@b.example", "password", "pw");
+            Post("PostStatistics.php", "email", "many@b.example", "planesDestroyed", "20", "timesDestroyed", "10");
             LogIn(s, "me@b.example");
             PlayerPrefs.SetString("CustomName", "Ace");
             Assert.Contains("PlayerName: Ace", s.Run("load Main", "show"));
@@ -67,7 +69,8 @@ public class MenuTests
 
             string kills = s.Run("click OpenKillDeathLeaderboard", "wait 0.5", "show");
             Assert.Contains("killDeathLeaderboard/Label", kills);
-            Assert.True(kills.IndexOf("Playername: best") < kills.IndexOf("Playername: me"));
+            Assert.True(kills.IndexOf("Playername: best") < kills.IndexOf("Playername: many"));
+            Assert.True(kills.IndexOf("Playername: many") < kills.IndexOf("Playername: me"));
             Assert.Contains("Kills: 9", kills);
             string wins = s.Run("click OpenWinLooseLeaderboard", "wait 0.5", "show");
             Assert.Contains("winLossLeaderboard/Label", wins);

@@ -166,7 +166,7 @@ namespace Backend
                 case "GetLeaderboard.php":
                     return Leaderboard(form["leaderboardID"]);
                 case "Recover.php":
-                    return "Success";
+                    return account == null ? "Error: no such account." : "Success";
                 case "getposition.php":
                     int place = Ranked().FindIndex(a => a.email == form["username"]);
                     return (place + 1).ToString();
@@ -203,7 +203,7 @@ namespace Backend
             switch (id)
             {
                 case "KDR":
-                    records = accounts.OrderByDescending(a => a.Kills).Select(a => a.email + ";" + a.Kills + ";" + a.timesDestroyed + ";" + a.experience + ";" + a.gamesPlayed);
+                    records = accounts.OrderByDescending(a => a.timesDestroyed == 0 ? a.Kills : (double)a.Kills / a.timesDestroyed).Select(a => a.email + ";" + a.Kills + ";" + a.timesDestroyed + ";" + a.experience + ";" + a.gamesPlayed);
                     break;
                 case "WLR":
                     records = accounts.OrderByDescending(a => a.gamesWon).Select(a => a.email + ";" + a.gamesPlayed + ";" + a.gamesWon + ";" + a.experience + ";" + a.gamesLost);
