@@ -1,5 +1,5 @@
 // The host's part: starts the game's server stand-in when no WWW_HOST is set, opens LOGIN, and
-// carries out the player's commands (the table in ../shared/DESIGN.md).
+// carries out the player's commands (the table in README.md).
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,4 +1,4 @@
-// The example's building blocks: objects named as DESIGN.md says, blank placeholder art.
+// The example's building blocks: objects named after the fields that hold them, blank placeholder art.
 using System;
 using UnityEngine;
 using UnityEngine.Events;

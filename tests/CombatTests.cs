@@ -278,9 +278,13 @@ public class CombatTests
             SinglePlayerDamageSP health = player.GetComponent<SinglePlayerDamageSP>();
             AISP zombie = Enemy(2);
             Play.Until(s, () => health.health == 0, 30);
-            s.Run("wait 0.1");
+            string lost = s.Run("wait 0.1", "show");
             Assert.True(SinglePlayerGameManagerSP.Instance.gameOver);
             Assert.False(SinglePlayerGameManagerSP.Instance.wonGame);
+            Assert.Equal(1, PlayerPrefs.GetInt("GamesLost"));
+            Assert.Contains("hpText: 0", lost);
+            Assert.Contains("looseIcon: Lose", lost);
+            Assert.DoesNotContain("winIon", lost);
             Vector3 position = player.transform.position;
             int zombieHealth = zombie.health;
             int index = WeaponManager.i.index;

@@ -44,6 +44,9 @@ public class MatchTests
             Assert.Contains("Label: New content unlocked!", shown);
             Assert.Matches("killsText: Kills: [2-9]", shown);
             Assert.False(AiSpawnerSP.Instance.enabled);
+            s.Run("click unlockedMessage/ContinueToNextMap", "wait 0.1");
+            Assert.StartsWith("SpDesert", s.Show());
+            Assert.Equal("", SinglePlayerGameManagerSP.Instance.nextMap);
         }
     }
 
@@ -54,7 +57,7 @@ public class MatchTests
         {
             s.Run("wait 0.2");
             Assert.True(SinglePlayerGameManagerSP.Instance.wonGame);
-            Assert.Contains("SpWave", PlayerPrefs.GetString("ZombiesUnlockedGameModes") + ";SpWave");
+            Assert.Contains(";SpDesert;", PlayerPrefs.GetString("ZombiesSpTimeUnlockedMaps"));
         }
         using (var s = Match("SpFind Object"))
         {
@@ -91,28 +94,13 @@ public class MatchTests
     }
 
     [Fact]
-    public void ThePlayerKilledLosesTheMatch()
-    {
-        using (var s = Match("SpTime", "Zombies", matchTime: 10))
-        {
-            Until(s, Over, 60);
-            string shown = s.Run("wait 0.1", "show");
-            Assert.False(SinglePlayerGameManagerSP.Instance.wonGame);
-            Assert.Equal(1, PlayerPrefs.GetInt("GamesLost"));
-            Assert.Contains("hpText: 0", shown);
-            Assert.Contains("looseIcon: Lose", shown);
-            Assert.DoesNotContain("winIon", shown);
-        }
-    }
-
-    [Fact]
     public void TabPausesAndResumesAndOpensTheSettings()
     {
         using (var s = Match("SpTime", matchTime: 10))
         {
             Assert.Contains("Paused: Paused", s.Run("key Tab", "show"));
             Assert.Equal(0, Time.timeScale);
-            Assert.DoesNotContain("weaponsAvailableGrid", s.Run("inspect Paused"));
+            Assert.False(SinglePlayerGameManagerSP.Instance.weaponsAvailableGrid.activeSelf);
             Assert.DoesNotContain("Paused: Paused", s.Run("key Tab", "show"));
             Assert.Equal(1, Time.timeScale);
             Assert.Contains("WeaponSlot(Clone)", s.Show());
@@ -139,19 +127,6 @@ public class MatchTests
 
             s.Run("key Tab", "click Leave", "wait 1.5");
             Assert.StartsWith("Singleplayer menu", s.Show());
-        }
-    }
-
-    [Fact]
-    public void ContinueGoesToTheNextMap()
-    {
-        using (var s = Match("SpKill a number of zombies"))
-        {
-            s.Run("key 3");
-            Fight(s, Over, 60);
-            s.Run("click unlockedMessage/ContinueToNextMap", "wait 0.1");
-            Assert.StartsWith("SpDesert", s.Show());
-            Assert.Equal("", SinglePlayerGameManagerSP.Instance.nextMap);
         }
     }
 

@@ -186,7 +186,6 @@ public class MenuTests
             string maps = s.Run("load Singleplayer menu", "click ChooseMapSp", "wait 0.1", "show");
             Assert.Contains("SpEmpire: SpEmpire", maps);
             Assert.DoesNotContain("SpDesert", maps);
-            Assert.Contains("scrollpos:", s.Run("inspect MapList"));
             Assert.Equal(0.82f, Object.FindObjectOfType<UnityEngine.UI.ScrollRect>().verticalNormalizedPosition);
         }
     }

@@ -42,10 +42,9 @@ public class PortalTests
             Assert.Contains("Badge received | First\nBadge received | Second", said);
             Assert.Contains("rewarded-ad| watched", said);
             Assert.Contains("GARTER CALLBACK - open settings", said);
-            DataManagerExample data = GameObject.Find("ExampleObjectForSdkInteraction").GetComponent<DataManagerExample>();
-            Assert.Equal("Ace", data.data.nick);
-            Assert.Equal(1, data.posts);
-            Assert.Equal(12.5m, data.currency);
+            Assert.Contains("Portal data initialized for Ace", said);
+            Assert.Contains("Portal data posted, game reinitialized", said);
+            Assert.Contains("Portal currency: 12.5", said);
         }
     }
 
