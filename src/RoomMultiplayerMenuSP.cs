@@ -149,7 +149,8 @@ public class RoomMultiplayerMenuSP : MonoBehaviour
             localPlayer = new PlayerDataSP { name = playerName };
             playerData[playerName] = localPlayer;
         }
-        // Leaving team 1 for team 2 moves the count back, as MenuButtonSP moves it on joining team 1.
+        // Leaving team 1 for team 2 moves the count back, as MenuButtonSP moves it on joining
+        // team 1.
         if (localPlayer.teamName == team_1.teamName && teamName == team_2.teamName)
         {
             _team1Count--;
