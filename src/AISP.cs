@@ -347,6 +347,12 @@ public class AISP : MonoBehaviour
 
         #endregion
 
+        if (!objectToAttack)
+        {
+            state = States.Idle;
+            return;
+        }
+
         if (GameResourcesSP.instance)
         {
             if (!objectToAttack)
@@ -448,7 +454,7 @@ public class AISP : MonoBehaviour
                         // box collider plus 1, so it can reach a target standing just beyond the
                         // stopping distance.
                         Physics.Raycast(wp.firePoint.transform.position, wp.firePoint.transform.forward, out var hit2,
-                            (float) (navMeshAgent.stoppingDistance + GetComponentInChildren<BoxCollider>().bounds.max
+                            (float) (navMeshAgent.stoppingDistance + GetComponentInChildren<BoxCollider>().bounds.extents
                                 .magnitude + 1.0));
                         if (hit2.transform)
                         {
@@ -520,7 +526,7 @@ public class AISP : MonoBehaviour
                     wp.firePoint.transform.LookAt(objectToAttack.transform.position);
 
                     Physics.Raycast(wp.firePoint.transform.position, wp.firePoint.transform.forward, out var hit2,
-                        (float) (navMeshAgent.stoppingDistance + GetComponentInChildren<BoxCollider>().bounds.max
+                        (float) (navMeshAgent.stoppingDistance + GetComponentInChildren<BoxCollider>().bounds.extents
                             .magnitude + 1.0));
                     if (hit2.transform)
                     {
@@ -701,12 +707,12 @@ public class AISP : MonoBehaviour
         // agent; SamplePosition then searches only within 1 unit of it.
         var randomPoint = center + UnityEngine.Random.onUnitSphere.normalized * range;
         var navHit = new NavMeshHit();
-        // The return value is ignored: when no NavMesh lies within 1 unit, navHit keeps its
-        // default and result becomes Vector3.zero, which callers then use as the patrol
-        // destination.
-        NavMesh.SamplePosition(randomPoint, out navHit, 1.0f, NavMesh.AllAreas);
-
-        result = navHit.position;
+        // When no NavMesh lies within 1 unit, the point stays at the center, so the caller picks
+        // again on its next update.
+        if (NavMesh.SamplePosition(randomPoint, out navHit, 1.0f, NavMesh.AllAreas))
+            result = navHit.position;
+        else
+            result = center;
     }
 
     #region Anim
@@ -752,9 +758,10 @@ public class AISP : MonoBehaviour
     private void CrossFade(string clipName)
     {
         //Animation
-        animation[GetClip(clipName).animationClip.name].wrapMode = GetClip(clipName).wrapMode;
-        animation[GetClip(clipName).animationClip.name].speed = GetClip(clipName).speed;
-        animation.CrossFade(GetClip(clipName).animationClip.name);
+        ClipSP clip = GetClip(clipName);
+        animation[clip.animationClip.name].wrapMode = clip.wrapMode;
+        animation[clip.animationClip.name].speed = clip.speed;
+        animation.CrossFade(clip.animationClip.name);
     }
     #endregion
 

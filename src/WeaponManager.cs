@@ -360,7 +360,7 @@ public class WeaponManager : MonoBehaviour {
 			} else if(index2 == 2) {
 				index2 = index2-1;
 			}
-			if(index2 == 1 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP01]") > -1 && changewep == -1) {
+			if(index2 == 1 && changewep == -1) {
 				changewep = 0;
 			} else if(index2 == 1) {
 				index2 = index2-1;
@@ -412,7 +412,7 @@ public class WeaponManager : MonoBehaviour {
 			} else if(index2 == 2) {
 				index2 = index2-1;
 			}
-			if(index2 == 1 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP01]") > -1 && changewep == -1) {
+			if(index2 == 1 && changewep == -1) {
 				changewep = 0;
 			} else if(index2 == 1) {
 				index2 = index2-1;

@@ -65,7 +65,7 @@ public class WeaponPickUp : MonoBehaviour {
 	void Update()
 	{
 		// Picking up and swapping weapons
-		if (WeaponToPick && CF2Input.GetKeyDown(KeyCode.F))
+		if (WeaponToPick && newWeapon && CF2Input.GetKeyDown(KeyCode.F))
 		{
 			// Return if the weapon is already on the player
 			if (weapManager.allWeapons.Contains(newWeapon))
@@ -119,8 +119,8 @@ public class WeaponPickUp : MonoBehaviour {
 
 				if (timer[i] < 0)
 				{
-					timer.Remove(timer[i]);
-					actionsList.Remove(actionsList[i]);
+					timer.RemoveAt(i);
+					actionsList.RemoveAt(i--);
 				}
 			}
 
@@ -142,10 +142,11 @@ public class WeaponPickUp : MonoBehaviour {
 		WeaponToPick = weapon;
 
 		// Extract the correct weapon capabilities by matching names
+		newWeapon = null;
 		for (int i = 0; i < playerWeapons.Count; i++)
 		{
-			// Matches the item's object name to weaponName. Without a match, newWeapon keeps its
-			// last value.
+			// Matches the item's object name to weaponName. Without a match, newWeapon is null and
+			// F picks nothing.
 			if (playerWeapons[i].weaponName == WeaponToPick.name)
 			    newWeapon = playerWeapons[i];
 		}

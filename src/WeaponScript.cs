@@ -927,10 +927,10 @@ public class WeaponScript : MonoBehaviour
 			errorAngle = machineGun.NoAimErrorAngle;
 			walkSway.bobbingAmount = defaultBobbingAmount;
 		}
-		// Dividing by smoothTime makes larger values slower. Example: smoothTime 5 at 60 fps moves
-		// about 0.3 % of the gap each frame.
-		transform.localPosition = Vector3.Lerp(transform.localPosition, currentPosition, Time.deltaTime / Aim.smoothTime);
-		Camera.main.fieldOfView = Mathf.Lerp(Camera.main.fieldOfView, currentFov, Time.deltaTime / Aim.smoothTime);
+		// Larger smoothTime values are faster. Example: smoothTime 5 at 60 fps moves about 8 % of
+		// the gap each frame.
+		transform.localPosition = Vector3.Lerp(transform.localPosition, currentPosition, Time.deltaTime * Aim.smoothTime);
+		Camera.main.fieldOfView = Mathf.Lerp(Camera.main.fieldOfView, currentFov, Time.deltaTime * Aim.smoothTime);
 	}
 	
 	private void cameraRecoilDo()

@@ -42,6 +42,8 @@ public class CombatTests
             s.Run("key 3", "wait 1", "key Mouse1");
             Assert.True(Held().aimed);
             Assert.Equal(Held().startSens / 2, RoomMultiplayerMenuSP.sens);
+            s.Run("wait 1");
+            Assert.InRange(Camera.main.fieldOfView, 45, 46);
         }
     }
 
@@ -210,7 +212,10 @@ public class CombatTests
             ConnectMenuSP.instance.gameMode = "SpFind Object";
             ConnectMenuSP.instance.maxAi = 0;
             s.Run("load SpEmpire");
-            Assert.True(Enemy(80).patrol);
+            AISP patrolling = Enemy(80);
+            Assert.True(patrolling.patrol);
+            s.Run("wait 2");
+            Assert.NotEqual(Vector3.zero, patrolling.GetComponent<UnityEngine.AI.NavMeshAgent>().steeringTarget);
             ConnectMenuSP.instance.gameMode = "SpTime";
             Assert.False(Enemy(80).patrol);
         }
@@ -329,6 +334,15 @@ public class CombatTests
             GameObject.FindGameObjectWithTag("Player").transform.position = new Vector3(3, 0, 0);
             s.Run("wait 0.2");
             Assert.Equal(90, m4.machineGun.clips);
+        }
+        using (var s = Quiet())
+        {
+            UnityEngine.Object.FindObjectsOfType<WeaponItem>().Single(i => i.name == "M4").name = "Crate";
+            s.Run("hold W 0.4", "wait 0.5");
+            GameObject.FindGameObjectWithTag("Player").transform.position = new Vector3(3, 0, 0);
+            s.Run("wait 0.2", "key F", "wait 1");
+            Assert.DoesNotContain("AK47", WeaponManager.i.allWeapons.Select(w => w.weaponName));
+            Assert.Contains("Crate", UnityEngine.Object.FindObjectsOfType<WeaponItem>().Select(i => i.name));
         }
     }
 

@@ -165,11 +165,13 @@ namespace UnityEngine.AI
     {
         public const int AllAreas = -1;
 
-        // The whole ground (height 0) is walkable.
+        // The whole ground (height 0) is walkable; a point farther than maxDistance from it finds
+        // nothing and leaves the hit at its default.
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = new NavMeshHit { position = new Vector3(sourcePosition.x, 0, sourcePosition.z) };
-            return true;
+            bool found = Mathf.Abs(sourcePosition.y) <= maxDistance;
+            hit = new NavMeshHit { position = found ? new Vector3(sourcePosition.x, 0, sourcePosition.z) : Vector3.zero };
+            return found;
         }
     }
 
