@@ -747,9 +747,9 @@ public class MenuButtonSP : MonoBehaviour, IPointerClickHandler
                 if (SaveSP.Instance)
                 {
                     ConnectMenuSP.instance.zombiesToKill = SaveSP.Instance.aiToKill;
-                    // Both fields receive the saved time divided by 60, so 300 becomes 5.
+                    // MatchTime is in minutes, so a saved 300 seconds becomes 5.
                     ConnectMenuSP.instance.MatchTime = SaveSP.Instance.matchTimeInSeconds / 60;
-                    AiSpawnerSP.Instance.matchTimeInSeconds = SaveSP.Instance.matchTimeInSeconds / 60;
+                    AiSpawnerSP.Instance.matchTimeInSeconds = SaveSP.Instance.matchTimeInSeconds;
                     ConnectMenuSP.instance.maxAi = SaveSP.Instance.maxAi;
                     ConnectMenuSP.instance.objectsToFind = SaveSP.Instance.numberOfCollectibleObjectsToSpawn;
                     Destroy(SaveSP.Instance);

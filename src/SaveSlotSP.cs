@@ -93,21 +93,23 @@ public class SaveSlotSP : MonoBehaviour
         save.NextMissionID = xsd.NextMissionID;
         save.missions = xsd.missions;
 
-        // Campaign saves take these menu limits from PlayerPrefs, not from the save; MatchTime
-        // reads the same key as objectsToFind.
+        // Campaign saves take these menu limits from PlayerPrefs, and the match time (in minutes)
+        // from the save.
         if (!string.IsNullOrEmpty(save.currentMissionID))
         {
             ConnectMenuSP.instance.objectsToFind = PlayerPrefs.GetInt("CampaignObjectsI");
             ConnectMenuSP.instance.zombiesToKill = PlayerPrefs.GetInt("CampaignZTKI");
             ConnectMenuSP.instance.maxAi = PlayerPrefs.GetInt("MaxAII");
-            ConnectMenuSP.instance.MatchTime = PlayerPrefs.GetInt("CampaignObjectsI");
+            ConnectMenuSP.instance.MatchTime = save.matchTimeInSeconds / 60;
         }
         MissionHandler.m_curMissionID = save.currentMissionID;
         MissionHandler.m_nextMissionID = save.NextMissionID;
-        // missions is a JSON string; if it is empty or null the parse yields null and the next
-        // line throws.
-        MissionHandler.Missions = JsonUtility.FromJson<Missions>(save.missions);
-        MissionHandler.m_missions = MissionHandler.Missions.m_missions;
+        // missions is a JSON string; a save made outside the campaign may have none.
+        if (!string.IsNullOrEmpty(save.missions))
+        {
+            MissionHandler.Missions = JsonUtility.FromJson<Missions>(save.missions);
+            MissionHandler.m_missions = MissionHandler.Missions.m_missions;
+        }
 
         ConnectMenuSP.instance.enemyType = xsd.enemyType; 
         

@@ -55,9 +55,8 @@ public class SettingSP : SingletonSP<SettingSP>
             
         }
 
-        // Quality level 0 cannot be told apart from a missing key, so a saved 0 is replaced by
-        // level 3 on the next start.
-        if(PlayerPrefs.GetInt("quality")!=0)
+        // Without a saved quality level, level 3 applies.
+        if(PlayerPrefs.HasKey("quality"))
         {
             QualitySettings.SetQualityLevel(PlayerPrefs.GetInt("quality"));
               ApplyFeedback();

@@ -76,9 +76,8 @@ public class SettingsSP : MonoBehaviour
             }
         }
 
-        // A saved level of 0 reads the same as no saved level and falls back to 3, as in
-        // SettingSP.
-        if(PlayerPrefs.GetInt("quality")!=0)
+        // Without a saved quality level, level 3 applies, as in SettingSP.
+        if(PlayerPrefs.HasKey("quality"))
         {
             QualitySettings.SetQualityLevel(PlayerPrefs.GetInt("quality"));
               ApplyFeedback();

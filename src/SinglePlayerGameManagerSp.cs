@@ -426,9 +426,9 @@ public class SinglePlayerGameManagerSP : MonoBehaviour
             }
         }
 
-        // With no next mission the unlocked message replaces the win screen. Otherwise the win
-        // screen is shown.
-        if(string.IsNullOrEmpty(MissionHandler.m_nextMissionID))
+        // A win with no next mission shows the unlocked message instead of the win screen.
+        // Otherwise the win screen is shown.
+        if(wonGame && string.IsNullOrEmpty(MissionHandler.m_nextMissionID))
         {
             unlockedMessage.gameObject.SetActive(true);
             winScreen.SetActive(false);
@@ -440,6 +440,8 @@ public class SinglePlayerGameManagerSP : MonoBehaviour
         tabmenuspSP.Instance.gameObject.SetActive(false);
 
         int bestTime = 0;
+        // Only a won match sets a best time.
+        if (wonGame)
         switch (ConnectMenuSP.instance.gameMode)
         {
             case "SpFind Object":
@@ -512,8 +514,8 @@ public class SinglePlayerGameManagerSP : MonoBehaviour
                 }
                 break;
         }
-        // A best time of zero hides the best-time line. That covers "SpTime" and any mode not
-        // listed above, since bestTime keeps its initial 0. A real run ending within the first
+        // A best time of zero hides the best-time line. That covers a lost match, "SpTime" and any
+        // mode not listed above, since bestTime keeps its initial 0. A real run ending within the first
         // second also reads 0.
         if (bestTime == 0)
         {
@@ -606,8 +608,8 @@ public class SinglePlayerGameManagerSP : MonoBehaviour
         Transform spawnPoint = null;
         int spawnPointIndex = Random.Range(0, collectibleObjectsSpawnPoints.Length);
         // The loop picks a random point until it is not under an active object and differs from
-        // the previous pick. It yields each try so it never blocks a frame. With only one spawn
-        // point, after the first spawn, no pick can ever succeed.
+        // the previous pick, unless it is the only point. It yields each try so it never blocks a
+        // frame.
         do
         {
             spawnPointIndex = Random.Range(0, collectibleObjectsSpawnPoints.Length);
@@ -632,7 +634,7 @@ public class SinglePlayerGameManagerSP : MonoBehaviour
                 }
             }
             yield return null;
-        } while (spawnPointOccupied || spawnPointIndex == lastSpawnPoint);
+        } while (spawnPointOccupied || (spawnPointIndex == lastSpawnPoint && collectibleObjectsSpawnPoints.Length > 1));
         lastSpawnPoint = spawnPointIndex;
         // The prefab is chosen at random independently of the spawn point. Both arrays must be
         // non-empty, or Random.Range returns 0 and indexing fails.

@@ -172,6 +172,14 @@ public class MatchTests
             Assert.Equal(100, PlayerPrefs.GetInt("SpKill a number of zombies best time"));
             Assert.Contains("bestTimeText: Your best time: 01:40", s.Run("wait 0.1", "show"));
         }
+        using (var s = Match("SpKill a number of zombies", toKill: 50))
+        {
+            SinglePlayerGameManagerSP.Instance.EndGame(false);
+            string shown = s.Run("wait 0.1", "show");
+            Assert.False(PlayerPrefs.HasKey("SpKill a number of zombies best time"));
+            Assert.DoesNotContain("bestTimeText", shown);
+            Assert.DoesNotContain("New content unlocked!", shown);
+        }
     }
 
     [Fact]
@@ -233,6 +241,28 @@ public class MatchTests
             Assert.Equal(4, AiSpawnerSP.Instance.kills);
             Assert.Contains("killsText: Kills: 4", s.Run("wait 0.1", "show"));
         }
+        using (var s = new Session())
+        {
+            var saves = new SaveContainer
+            {
+                XmlSaveDatas = new[]
+                {
+                    new XmlSaveDataSP
+                    {
+                        levelName = "SpEmpire", spGameMode = "SpFind Object", enemyType = "Zombies", loadout = new[] { 0 }, pos = new float[] { 0, 0, 0 },
+                        playerHealth = 100, matchTimeInSeconds = 300, numberOfCollectibleObjectsToSpawn = 3, remainingObjects = 2,
+                        currentMissionID = "1", waves = "{\"xsw\":[]}", missions = "{\"m_missions\":[]}"
+                    }
+                }
+            };
+            using (FileStream file = File.Create(Path.Combine(s.DataDir, "Saves.data")))
+            {
+                new XmlSerializer(typeof(SaveContainer)).Serialize(file, saves);
+            }
+            s.Run("click PlayAsGuest", "click LoadGame", "wait 0.1", "click SaveSlot(Clone)", "wait 0.1");
+            Assert.Contains("objectsRemainingText: Object#: 1/3", s.Show());
+            Assert.Equal(5, ConnectMenuSP.instance.MatchTime);
+        }
     }
 
     [Fact]
@@ -252,7 +282,7 @@ public class MatchTests
                     new XmlSaveDataSP
                     {
                         levelName = "SpDesert", spGameMode = "SpWave", enemyType = "Zombies", maxAi = 2, loadout = new[] { 2 }, gunOneBullets = 30, gunOneClips = 60,
-                        pos = new float[] { 0, 0, 0 }, playerHealth = 100, currentWave = 2, waves = waves, missions = "{\"m_missions\":[]}"
+                        pos = new float[] { 0, 0, 0 }, playerHealth = 100, currentWave = 2, waves = waves
                     }
                 }
             };

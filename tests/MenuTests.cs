@@ -234,6 +234,12 @@ public class MenuTests
             Assert.Contains("QualityLevel: Very High", shown);
             Assert.Contains("Sensitivity: 10", shown);
             Assert.Contains("Volume: 0.4", shown);
+            s.Run("click PrevQual", "click PrevQual", "click PrevQual", "click PrevQual");
+        }
+        using (var s = new Session(dir))
+        {
+            Assert.Contains("qualityText: Very Low", s.Run("click PlayAsGuest", "load SpEmpire", "key Tab", "click Settings", "show"));
+            Assert.Contains("QualityLevel: Very Low", s.Run("load Main", "click OpenMenuSettings", "show"));
         }
     }
 }
