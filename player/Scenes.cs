@@ -245,7 +245,7 @@ namespace PlayerHost
             Ui.Click("PreviousMap", create, lobby.PreviousMap);
             Ui.Button(ButtonActionSP.CreateRoom, create);
 
-            lobby.LoginPrompt = Panel("LoginPrompt", root, "Log in with your saved account?", true);
+            lobby.LoginPrompt = Panel("LoginPrompt", root, "Log in with your saved account?");
             Ui.Click("Yes", lobby.LoginPrompt.transform, () => lobby.LoginPromptResponed(true));
             Ui.Click("No", lobby.LoginPrompt.transform, () => lobby.LoginPromptResponed(false));
 

@@ -288,7 +288,7 @@ public class AuthenticationSP : MonoBehaviour
             form.AddField("username", username);
             form.AddField("password", password);
 
-            WWW www = new WWW("http://www.game-portal.example/database/allgames/Register.php", form);
+            WWW www = new WWW("https://www.game-portal.example/database/allgames/Register.php", form);
             yield return www;
             Debug.Log(www.text);
             if (!string.IsNullOrEmpty(www.error))
@@ -355,7 +355,7 @@ public class AuthenticationSP : MonoBehaviour
             form.AddField("email", username);
             form.AddField("password", password);
 
-            WWW www = new WWW("http://www.game-portal.example/database/allgames/Login.php", form);
+            WWW www = new WWW("https://www.game-portal.example/database/allgames/Login.php", form);
             yield return www;
 
             if (!string.IsNullOrEmpty(www.error))
@@ -416,7 +416,10 @@ public class AuthenticationSP : MonoBehaviour
 
                 yield return www3;
                 string[] dt = www3.text.Split(';');
-                int exp = int.Parse(dt[1]);
+                // An error or a short reply reads as no experience on the server, so the local
+                // progress stands.
+                int exp;
+                int.TryParse(dt.Length > 1 ? dt[1] : null, out exp);
                 if (!justRegistered)
                 {
                     float curExp = 0;
@@ -464,9 +467,11 @@ public class AuthenticationSP : MonoBehaviour
                 WWW www2 = new WWW("http://www.game-portal.example/database/allgames/SetSpStats.php", form2);
                 yield return www2;
                 string[] dta = www2.text.Split(';');
-                int killsoldiers = int.Parse(dta[2]);
-                int deaths = int.Parse(dta[3]);
-                int gameslost = int.Parse(dta[4]);
+                // An error or a short reply reads as zeros, so nothing is merged.
+                int killsoldiers, deaths, gameslost;
+                int.TryParse(dta.Length > 4 ? dta[2] : null, out killsoldiers);
+                int.TryParse(dta.Length > 4 ? dta[3] : null, out deaths);
+                int.TryParse(dta.Length > 4 ? dta[4] : null, out gameslost);
 
                 if (killsoldiers > PlayerPrefs.GetInt("KillSoldier"))
                 {
@@ -614,11 +619,13 @@ public class AuthenticationSP : MonoBehaviour
         AccountUtilitySP.ParseAccountData(MyAccount, www.text);
 
         string[] result = www.text.Split(";".ToCharArray());
-        int oldLevel = int.Parse(result[6]);
-        int oldExperience = int.Parse(result[3]);
+        // An error or a short reply reads as zeros; the progress is still sent and saved.
+        int oldLevel, oldExperience, oldKills, oldDeaths;
+        int.TryParse(result.Length > 6 ? result[6] : null, out oldLevel);
+        int.TryParse(result.Length > 6 ? result[3] : null, out oldExperience);
 
-        int oldKills = int.Parse(result[1]);
-        int oldDeaths = int.Parse(result[2]);
+        int.TryParse(result.Length > 6 ? result[1] : null, out oldKills);
+        int.TryParse(result.Length > 6 ? result[2] : null, out oldDeaths);
 
         WWWForm form2 = new WWWForm();
         form2.AddField("email", MyAccount.username);

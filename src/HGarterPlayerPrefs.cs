@@ -1,6 +1,5 @@
 using UnityEngine;
 
-[HideInInspector]
 public class HGarterPlayerPrefs
 {
     /// <summary>

@@ -113,9 +113,10 @@ public class LobbyInterfaceSP : MonoBehaviour {
         TeamAbuton.SetActive(false);
         TeamBbuton.SetActive(false);
         TeamZombiesButton.SetActive(false);
-        // Only sets the once flag; the login prompt panel is not opened here.
+        // A guest on a device where an account logged in before is asked once to log in with it.
         if (PlayerPrefs.GetInt ("PromptLogin") == 1 && AuthenticationSP.instance.MyAccount.IsGuest && !ConnectMenuSP.instance.promptLoginOnce) {
             ConnectMenuSP.instance.promptLoginOnce = true;
+            LoginPrompt.SetActive (true);
         }
         // The player's profile shows as soon as the lobby opens.
         Feed();
@@ -413,12 +414,11 @@ public class LobbyInterfaceSP : MonoBehaviour {
                 break;
             case 7:
                 
-                // Unlike 8, this case never touches TeamZombiesButton, so it keeps whatever state
-                // it had before.
                 Loadout.SetActive(false);
                 Character.SetActive(true);
                 TeamAbuton.SetActive(true);
                 TeamBbuton.SetActive(false);
+                TeamZombiesButton.SetActive(false);
                 Create.SetActive(false);
                 Find.SetActive(false);
                 Players.SetActive(false);

@@ -97,6 +97,17 @@ public class LoginTests
             Assert.Contains("Window/Username: p", shown);
             Assert.Contains("Experience: Experience: 500", shown);
         }
+        using (var s = new Session())
+        {
+            Post("Register.php", "email", "q@b.example", "username", "q@b.example", "password", "pw");
+            s.Run("type Username q@b.example", "type Password pw", "click Main/Login");
+            Environment.SetEnvironmentVariable("WWW_HOST", "http://127.0.0.1:9");
+            s.Run("wait 2");
+            Assert.Equal("q@b.example", PlayerPrefs.GetString("LastLoggedInName"));
+            AuthenticationSP.instance.MyAccount.kills = 5;
+            s.Run("click LeaderboardSp", "wait 1");
+            Assert.Equal(5, PlayerPrefs.GetInt("Kills"));
+        }
     }
 
     [Fact]

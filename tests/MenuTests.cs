@@ -27,14 +27,14 @@ public class MenuTests
             Assert.Contains("PlayerName: " + name, shown);
             Assert.Contains("Rank: Rank: #1", shown);
             Assert.Contains("RankSprite: Rank1", shown);
-            Assert.Contains("Loadout/Label: Your weapons", s.Run("click ShowLoadout", "show"));
+            Assert.Contains("Label: Your weapons", s.Run("click ShowLoadout", "show"));
             shown = s.Run("click Menu/HowToPlay", "show");
-            Assert.Contains("HowToPlay/Label", shown);
-            Assert.DoesNotContain("Loadout/Label", shown);
-            Assert.Contains("Credits/Label", s.Run("click Menu/Credits", "show"));
-            Assert.Contains("TeamZombiesButton/Label", s.Run("click Menu/TeamZombiesButton", "show"));
+            Assert.Contains("Label: Move with WASD", shown);
+            Assert.DoesNotContain("Your weapons", shown);
+            Assert.Contains("Label: Made with Unity.", s.Run("click Menu/Credits", "show"));
+            Assert.Contains("Label: Zombies", s.Run("click Menu/TeamZombiesButton", "show"));
             Assert.Contains("QualityLevel", s.Run("click OpenMenuSettings", "show"));
-            Assert.Contains("Login/Label: To see Leader Board you need to login", s.Run("click ShowPlayers", "show"));
+            Assert.Contains("Label: To see Leader Board you need to login", s.Run("click ShowPlayers", "show"));
         }
     }
 
@@ -65,15 +65,15 @@ public class MenuTests
             PlayerPrefs.SetString("CustomName", "Ace");
             Assert.Contains("PlayerName: Ace", s.Run("load Main", "show"));
             LobbyInterfaceSP.instance.activeLeaderboardId = "Unknown";
-            Assert.DoesNotContain("Leaderboard/Label", s.Run("click ShowPlayers", "wait 0.5", "show"));
+            Assert.DoesNotMatch("Label: (Kills and deaths|Wins and losses)", s.Run("click ShowPlayers", "wait 0.5", "show"));
 
             string kills = s.Run("click OpenKillDeathLeaderboard", "wait 0.5", "show");
-            Assert.Contains("killDeathLeaderboard/Label", kills);
+            Assert.Contains("Label: Kills and deaths", kills);
             Assert.True(kills.IndexOf("Playername: best") < kills.IndexOf("Playername: many"));
             Assert.True(kills.IndexOf("Playername: many") < kills.IndexOf("Playername: me"));
             Assert.Contains("Kills: 9", kills);
             string wins = s.Run("click OpenWinLooseLeaderboard", "wait 0.5", "show");
-            Assert.Contains("winLossLeaderboard/Label", wins);
+            Assert.Contains("Label: Wins and losses", wins);
             Assert.Contains("GamesPlayed: 3\nRankingSlot(Clone)/GamesWon: 1\n", wins);
             Assert.Contains("GamesPlayed: 0\nRankingSlot(Clone)/GamesWon: 0\n", wins);
 
@@ -118,17 +118,26 @@ public class MenuTests
         using (var s = new Session())
         {
             LogIn(s, "pr@b.example");
-            s.Run("load Main", "click No");
+            PlayerPrefs.SetInt("PromptLogin", 1);
+            Assert.DoesNotContain("Log in with your saved account?", s.Run("load Main", "show"));
+        }
+        using (var s = new Session())
+        {
+            PlayerPrefs.SetInt("PromptLogin", 1);
+            PlayerPrefs.SetString("RememberedUsername", "pr@b.example");
+            Assert.Contains("Label: Log in with your saved account?", s.Run("click PlayAsGuest", "load Main", "show"));
+            s.Run("click No");
             Assert.Equal("", PlayerPrefs.GetString("RememberedUsername"));
             Assert.Equal(0, PlayerPrefs.GetInt("PromptLogin"));
-            Assert.DoesNotContain("LoginPrompt", s.Show());
+            Assert.DoesNotContain("Log in with your saved account?", s.Run("load Main", "show"));
         }
         using (var s = new Session())
         {
             Post("Register.php", "email", "yes@b.example", "username", "yes@b.example", "password", "pw");
+            PlayerPrefs.SetInt("PromptLogin", 1);
             PlayerPrefs.SetString("RememberedUsername", "yes@b.example");
             PlayerPrefs.SetString("RememberedPassword", "pw");
-            s.Run("load Main", "click Yes", "wait 2");
+            s.Run("click PlayAsGuest", "load Main", "click Yes", "wait 2");
             Assert.Equal("yes@b.example", AuthenticationSP.instance.MyAccount.username);
             Assert.False(AuthenticationSP.instance.MyAccount.IsGuest);
         }

@@ -358,6 +358,7 @@ namespace UnityEngine
     }
 
     public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
+    [AttributeUsage(AttributeTargets.Field)]
     public class HideInInspector : Attribute { }
     public class SerializeField : Attribute { }
 }
