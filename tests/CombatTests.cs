@@ -176,7 +176,15 @@ public class CombatTests
         {
             AISP zombie = Enemy(10);
             SinglePlayerDamageSP health = Player().GetComponent<SinglePlayerDamageSP>();
-            Play.Until(s, () => health.health < 100, 10);
+            AttackClipSP played = null;
+            float started = 0;
+            while (health.health == 100 && Time.time < 20)
+            {
+                s.Run("wait 0.01");
+                if (played == null && (played = zombie.attackClips.FirstOrDefault(c => c.animationClip.name == zombie.animation.playing)) != null)
+                    started = Time.time;
+            }
+            Assert.InRange(Time.time - started - played.secondsToDoAttack, -0.05f, 0.05f);
             Assert.Equal(AISP.States.Attack, zombie.state);
             Assert.Contains("hpText: 80", s.Show());
             Assert.Contains("healthRegenCountdown: 10", s.Show());
