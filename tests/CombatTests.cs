@@ -177,8 +177,8 @@ public class CombatTests
             AISP zombie = Enemy(10);
             SinglePlayerDamageSP health = Player().GetComponent<SinglePlayerDamageSP>();
             AttackClipSP played = null;
-            float started = 0;
-            while (health.health == 100 && Time.time < 20)
+            float started = 0, until = Time.time + 20;
+            while (health.health == 100 && Time.time < until)
             {
                 s.Run("wait 0.01");
                 if (played == null && (played = zombie.attackClips.FirstOrDefault(c => c.animationClip.name == zombie.animation.playing)) != null)
