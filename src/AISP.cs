@@ -355,12 +355,6 @@ public class AISP : MonoBehaviour
 
         if (GameResourcesSP.instance)
         {
-            if (!objectToAttack)
-            {
-                state = States.Idle;
-                return;
-            }
-
             // Targets are dropped when the player switches between vehicle and foot, returning the
             // enemy to Idle to re-acquire the new target.
             if (AmmoDisplaySP.instance.mode == AmmoDisplayModeSP.Vehicle)

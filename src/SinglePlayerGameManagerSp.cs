@@ -515,8 +515,8 @@ public class SinglePlayerGameManagerSP : MonoBehaviour
                 break;
         }
         // A best time of zero hides the best-time line. That covers a lost match, "SpTime" and any
-        // mode not listed above, since bestTime keeps its initial 0. A real run ending within the first
-        // second also reads 0.
+        // mode not listed above, since bestTime keeps its initial 0. A real run ending within the
+        // first second also reads 0.
         if (bestTime == 0)
         {
             SingleplayerWinScreenSP.Instance.bestTimeText.SetActive(false);
