@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Xml.Serialization;
 using UnityEngine;
 using Xunit;
 
@@ -190,18 +189,8 @@ public class LoginTests
     {
         using (var s = new Session())
         {
-            var saves = new SaveContainer
-            {
-                XmlSaveDatas = new[]
-                {
-                    new XmlSaveDataSP { levelName = "SpEmpire", spGameMode = "SpTime", enemyType = "Humans", loadout = new[] { 1 }, pos = new float[] { 0, 0, 0 }, waves = "{\"xsw\":[]}", missions = "{\"m_missions\":[]}" },
-                    new XmlSaveDataSP { levelName = "SpDesert", spGameMode = "SpWave", enemyType = "Zombies", loadout = new[] { 1 }, pos = new float[] { 0, 0, 0 }, waves = "{\"xsw\":[]}", missions = "{\"m_missions\":[]}" }
-                }
-            };
-            using (FileStream file = File.Create(Path.Combine(s.DataDir, "Saves.data")))
-            {
-                new XmlSerializer(typeof(SaveContainer)).Serialize(file, saves);
-            }
+            s.WriteSaves(new XmlSaveDataSP { levelName = "SpEmpire", spGameMode = "SpTime", enemyType = "Humans", loadout = new[] { 1 }, pos = new float[] { 0, 0, 0 }, waves = "{\"xsw\":[]}", missions = "{\"m_missions\":[]}" },
+                new XmlSaveDataSP { levelName = "SpDesert", spGameMode = "SpWave", enemyType = "Zombies", loadout = new[] { 1 }, pos = new float[] { 0, 0, 0 }, waves = "{\"xsw\":[]}", missions = "{\"m_missions\":[]}" });
             string shown = s.Run("click LoadGame", "wait 0.1", "show");
             Assert.True(shown.IndexOf("mod: SpWave") < shown.IndexOf("mod: SpTime"));
             Assert.Contains("enemy: Against zombies", shown);

@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.Xml.Serialization;
 using UnityEngine;
 using Xunit;
 
@@ -207,23 +205,13 @@ public class MatchTests
     {
         using (var s = new Session())
         {
-            var saves = new SaveContainer
+            s.WriteSaves(new XmlSaveDataSP
             {
-                XmlSaveDatas = new[]
-                {
-                    new XmlSaveDataSP
-                    {
-                        levelName = "SpEmpire", spGameMode = "SpKill a number of zombies", enemyType = "Zombies", maxAi = 1,
-                        loadout = new[] { 0, 2, 3 }, pos = new float[] { 2, 0, 4 }, playerHealth = 70, upgradePoints = 1500,
-                        gunOneBullets = 7, gunOneClips = 20, gunTwoBullets = 3, gunTwoClips = 5, kills = 3, killRemain = 1,
-                        spanTime = 12, waves = "{\"xsw\":[]}", missions = "{\"m_missions\":[]}"
-                    }
-                }
-            };
-            using (FileStream file = File.Create(Path.Combine(s.DataDir, "Saves.data")))
-            {
-                new XmlSerializer(typeof(SaveContainer)).Serialize(file, saves);
-            }
+                levelName = "SpEmpire", spGameMode = "SpKill a number of zombies", enemyType = "Zombies", maxAi = 1,
+                loadout = new[] { 0, 2, 3 }, pos = new float[] { 2, 0, 4 }, playerHealth = 70, upgradePoints = 1500,
+                gunOneBullets = 7, gunOneClips = 20, gunTwoBullets = 3, gunTwoClips = 5, kills = 3, killRemain = 1,
+                spanTime = 12, waves = "{\"xsw\":[]}", missions = "{\"m_missions\":[]}"
+            });
             s.Run("click PlayAsGuest", "click LoadGame", "wait 0.1", "click SaveSlot(Clone)", "wait 0.1");
             string shown = s.Show();
             Assert.StartsWith("SpEmpire", shown);
@@ -243,22 +231,12 @@ public class MatchTests
         }
         using (var s = new Session())
         {
-            var saves = new SaveContainer
+            s.WriteSaves(new XmlSaveDataSP
             {
-                XmlSaveDatas = new[]
-                {
-                    new XmlSaveDataSP
-                    {
-                        levelName = "SpEmpire", spGameMode = "SpFind Object", enemyType = "Zombies", loadout = new[] { 0 }, pos = new float[] { 0, 0, 0 },
-                        playerHealth = 100, matchTimeInSeconds = 300, numberOfCollectibleObjectsToSpawn = 3, remainingObjects = 2,
-                        currentMissionID = "1", waves = "{\"xsw\":[]}", missions = "{\"m_missions\":[]}"
-                    }
-                }
-            };
-            using (FileStream file = File.Create(Path.Combine(s.DataDir, "Saves.data")))
-            {
-                new XmlSerializer(typeof(SaveContainer)).Serialize(file, saves);
-            }
+                levelName = "SpEmpire", spGameMode = "SpFind Object", enemyType = "Zombies", loadout = new[] { 0 }, pos = new float[] { 0, 0, 0 },
+                playerHealth = 100, matchTimeInSeconds = 300, numberOfCollectibleObjectsToSpawn = 3, remainingObjects = 2,
+                currentMissionID = "1", waves = "{\"xsw\":[]}", missions = "{\"m_missions\":[]}"
+            });
             s.Run("click PlayAsGuest", "click LoadGame", "wait 0.1", "click SaveSlot(Clone)", "wait 0.1");
             Assert.Contains("objectsRemainingText: Object#: 1/3", s.Show());
             Assert.Equal(5, ConnectMenuSP.instance.MatchTime);
@@ -275,21 +253,11 @@ public class MatchTests
                 new XmlSaveWavesSP("First", new[] { JsonUtility.ToJson(new XmlWaveAiSP("Zombie", 1)) }),
                 new XmlSaveWavesSP("Last", new[] { JsonUtility.ToJson(new XmlWaveAiSP("Zombie", 1)) })
             }));
-            var saves = new SaveContainer
+            s.WriteSaves(new XmlSaveDataSP
             {
-                XmlSaveDatas = new[]
-                {
-                    new XmlSaveDataSP
-                    {
-                        levelName = "SpDesert", spGameMode = "SpWave", enemyType = "Zombies", maxAi = 2, loadout = new[] { 2 }, gunOneBullets = 30, gunOneClips = 60,
-                        pos = new float[] { 0, 0, 0 }, playerHealth = 100, currentWave = 2, waves = waves
-                    }
-                }
-            };
-            using (FileStream file = File.Create(Path.Combine(s.DataDir, "Saves.data")))
-            {
-                new XmlSerializer(typeof(SaveContainer)).Serialize(file, saves);
-            }
+                levelName = "SpDesert", spGameMode = "SpWave", enemyType = "Zombies", maxAi = 2, loadout = new[] { 2 }, gunOneBullets = 30, gunOneClips = 60,
+                pos = new float[] { 0, 0, 0 }, playerHealth = 100, currentWave = 2, waves = waves
+            });
             s.Run("click PlayAsGuest", "click LoadGame", "wait 0.1", "click SaveSlot(Clone)", "wait 0.1");
             Assert.Contains("waveText: Last", s.Show());
             Fight(s, Over, 60);

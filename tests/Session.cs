@@ -48,6 +48,15 @@ public sealed class Session : IDisposable
         return Run("show");
     }
 
+    /// <summary>Writes Saves.data in the data folder, as the game keeps its saved games.</summary>
+    public void WriteSaves(params XmlSaveDataSP[] saves)
+    {
+        using (FileStream file = File.Create(Path.Combine(DataDir, "Saves.data")))
+        {
+            new System.Xml.Serialization.XmlSerializer(typeof(SaveContainer)).Serialize(file, new SaveContainer { XmlSaveDatas = saves });
+        }
+    }
+
     public void Dispose()
     {
         PlayerPrefs.Save();
