@@ -14,7 +14,7 @@ public class RoomMultiplayerMenuSP : MonoBehaviour
     /// The weapon slots "[WEP01]" to "[WEP10]" the match allows that hold one of the player's
     /// weapons; WeaponManager switches only to those.
     /// </summary>
-    public static string Awooledweops
+    public static string AllowedHeldWeapons
     {
         get
         {

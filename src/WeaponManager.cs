@@ -121,7 +121,7 @@ public class WeaponManager : MonoBehaviour {
 			{
 				// A slot missing from the room's list shows the disabled message for 40 counts
 				// instead of switching.
-				if(RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP02]") > -1){
+				if(RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP02]") > -1){
 				if (index != 1)
 				{
 					StartCoroutine(SwitchWeapons(allWeapons[index].gameObject, allWeapons[index = 1].gameObject));
@@ -136,7 +136,7 @@ public class WeaponManager : MonoBehaviour {
 		{
 			if (canSwitch)
 			{
-				if(RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP03]") > -1){
+				if(RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP03]") > -1){
 				if (index != 2)
 				{
 					StartCoroutine(SwitchWeapons(allWeapons[index].gameObject, allWeapons[index = 2].gameObject));
@@ -151,7 +151,7 @@ public class WeaponManager : MonoBehaviour {
 		{
 			if (canSwitch)
 			{
-				if(RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP04]") > -1){
+				if(RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP04]") > -1){
 				if (index != 3)
 				{
 					StartCoroutine(SwitchWeapons(allWeapons[index].gameObject, allWeapons[index = 3].gameObject));
@@ -166,7 +166,7 @@ public class WeaponManager : MonoBehaviour {
 		{
 			if (canSwitch)
 			{
-				if(RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP05]") > -1){
+				if(RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP05]") > -1){
 				if (index != 4)
 				{
 					StartCoroutine(SwitchWeapons(allWeapons[index].gameObject, allWeapons[index = 4].gameObject));
@@ -181,7 +181,7 @@ public class WeaponManager : MonoBehaviour {
 		{
 			if (canSwitch)
 			{
-				if(RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP06]") > -1){
+				if(RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP06]") > -1){
 				if (index != 5)
 				{
 					StartCoroutine(SwitchWeapons(allWeapons[index].gameObject, allWeapons[index = 5].gameObject));
@@ -196,7 +196,7 @@ public class WeaponManager : MonoBehaviour {
 		{
 			if (canSwitch)
 			{
-				if(RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP07]") > -1){
+				if(RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP07]") > -1){
 				if (index != 6)
 				{
 					StartCoroutine(SwitchWeapons(allWeapons[index].gameObject, allWeapons[index = 6].gameObject));
@@ -211,7 +211,7 @@ public class WeaponManager : MonoBehaviour {
 		{
 			if (canSwitch)
 			{
-				if(RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP08]") > -1){
+				if(RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP08]") > -1){
 				if (index != 7)
 				{
 					StartCoroutine(SwitchWeapons(allWeapons[index].gameObject, allWeapons[index = 7].gameObject));
@@ -226,7 +226,7 @@ public class WeaponManager : MonoBehaviour {
 		{
 			if (canSwitch)
 			{
-				if(RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP09]") > -1){
+				if(RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP09]") > -1){
 				if (index != 8)
 				{
 					StartCoroutine(SwitchWeapons(allWeapons[index].gameObject, allWeapons[index = 8].gameObject));
@@ -243,7 +243,7 @@ public class WeaponManager : MonoBehaviour {
 		{
 			if (canSwitch && allWeapons.Count == 10)
 			{
-				if(RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP10]") > -1){
+				if(RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP10]") > -1){
 					if(SuperWeapons == 1) {
 						if (index != 9)
 						{
@@ -262,53 +262,53 @@ public class WeaponManager : MonoBehaviour {
         if (CF2Input.GetAxis("Mouse ScrollWheel") > 0f || CF2Input.GetKey(KeyCode.M))
 		{
 			index2 = index;
-			if(index2 == 0 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP02]") > -1 && changewep == -1) {
+			if(index2 == 0 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP02]") > -1 && changewep == -1) {
 				changewep = 1;
 			} else if(index2 == 0) {
 				index2 = index2+1;
 			}
-			if(index2 == 1 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP03]") > -1 && changewep == -1) {
+			if(index2 == 1 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP03]") > -1 && changewep == -1) {
 				changewep = 2;
 			} else if(index2 == 1) {
 				index2 = index2+1;
 			}
-			if(index2 == 2 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP04]") > -1 && changewep == -1) {
+			if(index2 == 2 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP04]") > -1 && changewep == -1) {
 				changewep = 3;
 			} else if(index2 == 2) {
 				index2 = index2+1;
 			}
-			if(index2 == 3 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP05]") > -1 && changewep == -1) {
+			if(index2 == 3 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP05]") > -1 && changewep == -1) {
 				changewep = 4;
 			} else if(index2 == 3) {
 				index2 = index2+1;
 			}
-			if(index2 == 4 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP06]") > -1 && changewep == -1) {
+			if(index2 == 4 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP06]") > -1 && changewep == -1) {
 				changewep = 5;
 			} else if(index2 == 4) {
 				index2 = index2+1;
 			}
-			if(index2 == 5 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP07]") > -1 && changewep == -1) {
+			if(index2 == 5 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP07]") > -1 && changewep == -1) {
 				changewep = 6;
 			} else if(index2 == 5) {
 				index2 = index2+1;
 			}
-			if(index2 == 6 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP08]") > -1 && changewep == -1) {
+			if(index2 == 6 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP08]") > -1 && changewep == -1) {
 				changewep = 7;
 			} else if(index2 == 6) {
 				index2 = index2+1;
 			}
-			if(index2 == 7 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP09]") > -1 && changewep == -1) {
+			if(index2 == 7 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP09]") > -1 && changewep == -1) {
 				changewep = 8;
 			} else if(index2 == 7) {
 				index2 = index2+1;
 			}
-			if(index2 == 8 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP10]") > -1 && SuperWeapons == 1 && changewep == -1) {
+			if(index2 == 8 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP10]") > -1 && SuperWeapons == 1 && changewep == -1) {
 				changewep = 9;
 			} else if(index2 == 8) {
 				index2 = index2+1;
 			}
 			// From slot 9 the request always wraps to slot 0.
-			if(index2 == 9 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP10]") > -1 && SuperWeapons == 1 && changewep == -1) {
+			if(index2 == 9 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP10]") > -1 && SuperWeapons == 1 && changewep == -1) {
 				changewep = 0;
 			} else if(index2 == 9) {
 				index2 = 0;
@@ -320,42 +320,42 @@ public class WeaponManager : MonoBehaviour {
         if (CF2Input.GetAxis("Mouse ScrollWheel") < 0f || CF2Input.GetKey(KeyCode.N))
 		{
 			index2 = index;
-			if(index2 == 9 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP09]") > -1 && SuperWeapons == 1 && changewep == -1) {
+			if(index2 == 9 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP09]") > -1 && SuperWeapons == 1 && changewep == -1) {
 				changewep = 8;
 			} else if(index2 == 9) {
 				index2 = index2-1;
 			}
-			if(index2 == 8 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP08]") > -1 && changewep == -1) {
+			if(index2 == 8 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP08]") > -1 && changewep == -1) {
 				changewep = 7;
 			} else if(index2 == 8) {
 				index2 = index2-1;
 			}
-			if(index2 == 7 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP07]") > -1 && changewep == -1) {
+			if(index2 == 7 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP07]") > -1 && changewep == -1) {
 				changewep = 6;
 			} else if(index2 == 7) {
 				index2 = index2-1;
 			}
-			if(index2 == 6 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP06]") > -1 && changewep == -1) {
+			if(index2 == 6 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP06]") > -1 && changewep == -1) {
 				changewep = 5;
 			} else if(index2 == 6) {
 				index2 = index2-1;
 			}
-			if(index2 == 5 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP05]") > -1 && changewep == -1) {
+			if(index2 == 5 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP05]") > -1 && changewep == -1) {
 				changewep = 4;
 			} else if(index2 == 5) {
 				index2 = index2-1;
 			}
-			if(index2 == 4 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP04]") > -1 && changewep == -1) {
+			if(index2 == 4 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP04]") > -1 && changewep == -1) {
 				changewep = 3;
 			} else if(index2 == 4) {
 				index2 = index2-1;
 			}
-			if(index2 == 3 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP03]") > -1 && changewep == -1) {
+			if(index2 == 3 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP03]") > -1 && changewep == -1) {
 				changewep = 2;
 			} else if(index2 == 3) {
 				index2 = index2-1;
 			}
-			if(index2 == 2 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP02]") > -1 && changewep == -1) {
+			if(index2 == 2 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP02]") > -1 && changewep == -1) {
 				changewep = 1;
 			} else if(index2 == 2) {
 				index2 = index2-1;
@@ -367,47 +367,47 @@ public class WeaponManager : MonoBehaviour {
 			}
 			// Slot 0 wraps to slot 9 only when WEP10 is listed and SuperWeapons is 1; otherwise
 			// the search goes on to test slot 8.
-			if(index2 == 0 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP10]") > -1 && SuperWeapons == 1 && changewep == -1) {
+			if(index2 == 0 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP10]") > -1 && SuperWeapons == 1 && changewep == -1) {
 				changewep = 9;
 			} else if(index2 == 0) {
 				index2 = 9;
 			}
-			if(index2 == 9 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP09]") > -1 && changewep == -1) {
+			if(index2 == 9 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP09]") > -1 && changewep == -1) {
 				changewep = 8;
 			} else if(index2 == 9) {
 				index2 = index2-1;
 			}
-			if(index2 == 8 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP08]") > -1 && changewep == -1) {
+			if(index2 == 8 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP08]") > -1 && changewep == -1) {
 				changewep = 7;
 			} else if(index2 == 8) {
 				index2 = index2-1;
 			}
-			if(index2 == 7 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP07]") > -1 && changewep == -1) {
+			if(index2 == 7 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP07]") > -1 && changewep == -1) {
 				changewep = 6;
 			} else if(index2 == 7) {
 				index2 = index2-1;
 			}
-			if(index2 == 6 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP06]") > -1 && changewep == -1) {
+			if(index2 == 6 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP06]") > -1 && changewep == -1) {
 				changewep = 5;
 			} else if(index2 == 6) {
 				index2 = index2-1;
 			}
-			if(index2 == 5 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP05]") > -1 && changewep == -1) {
+			if(index2 == 5 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP05]") > -1 && changewep == -1) {
 				changewep = 4;
 			} else if(index2 == 5) {
 				index2 = index2-1;
 			}
-			if(index2 == 4 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP04]") > -1 && changewep == -1) {
+			if(index2 == 4 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP04]") > -1 && changewep == -1) {
 				changewep = 3;
 			} else if(index2 == 4) {
 				index2 = index2-1;
 			}
-			if(index2 == 3 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP03]") > -1 && changewep == -1) {
+			if(index2 == 3 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP03]") > -1 && changewep == -1) {
 				changewep = 2;
 			} else if(index2 == 3) {
 				index2 = index2-1;
 			}
-			if(index2 == 2 &&  RoomMultiplayerMenuSP.Awooledweops.IndexOf("[WEP02]") > -1 && changewep == -1) {
+			if(index2 == 2 &&  RoomMultiplayerMenuSP.AllowedHeldWeapons.IndexOf("[WEP02]") > -1 && changewep == -1) {
 				changewep = 1;
 			} else if(index2 == 2) {
 				index2 = index2-1;
