@@ -122,27 +122,27 @@ public class AuthenticationSP : MonoBehaviour
         if (string.IsNullOrEmpty(www.error) && www.text != "Error: The leaderboard ID you specified does not exist.")
         {
             List<AccountSP> result = new List<AccountSP>();
-            string[] sedaw = www.text.Split(" ".ToCharArray());
+            string[] entries = www.text.Split(" ".ToCharArray());
 
             if (type == "KDR")
             {
-                for (int AwDwawd = 0; AwDwawd < (sedaw.Length - 1); AwDwawd++)
+                for (int i = 0; i < (entries.Length - 1); i++)
                 {
-                    if (sedaw[AwDwawd].Split(";".ToCharArray()).Length == 5)
+                    if (entries[i].Split(";".ToCharArray()).Length == 5)
                     {
                         AccountSP _account = new AccountSP();
 
-                        _account.username = sedaw[AwDwawd].Split(";".ToCharArray())[0].Split("@".ToCharArray())[0];
-                        _account.kills = int.Parse(sedaw[AwDwawd].Split(";".ToCharArray())[1]);
-                        _account.deaths = int.Parse(sedaw[AwDwawd].Split(";".ToCharArray())[2]);
-                        _account.experience = int.Parse(sedaw[AwDwawd].Split(";".ToCharArray())[3]) - GameResourcesSP.instance.baseExp;
+                        _account.username = entries[i].Split(";".ToCharArray())[0].Split("@".ToCharArray())[0];
+                        _account.kills = int.Parse(entries[i].Split(";".ToCharArray())[1]);
+                        _account.deaths = int.Parse(entries[i].Split(";".ToCharArray())[2]);
+                        _account.experience = int.Parse(entries[i].Split(";".ToCharArray())[3]) - GameResourcesSP.instance.baseExp;
                         _account.level = 0;
                         while ((GameResourcesSP.instance.baseExp * _account.level) <= _account.experience)
                         {
                             _account.experience -= GameResourcesSP.instance.baseExp * _account.level;
                             _account.level++;
                         }
-                        _account.PositionInRanking = AwDwawd + 1;
+                        _account.PositionInRanking = i + 1;
                         result.Add(_account);
                     }
                 }
@@ -150,23 +150,23 @@ public class AuthenticationSP : MonoBehaviour
             }
             else if (type == "WLR")
             {
-                for (int AwDwawd = 0; AwDwawd < (sedaw.Length - 1); AwDwawd++)
+                for (int i = 0; i < (entries.Length - 1); i++)
                 {
-                    if (sedaw[AwDwawd].Split(";".ToCharArray()).Length == 5)
+                    if (entries[i].Split(";".ToCharArray()).Length == 5)
                     {
                         AccountSP _account = new AccountSP();
 
-                        _account.username = sedaw[AwDwawd].Split(";".ToCharArray())[0].Split("@".ToCharArray())[0];
-                        _account.gamesPlayed = int.Parse(sedaw[AwDwawd].Split(";".ToCharArray())[1]);
-                        _account.gamesWon = int.Parse(sedaw[AwDwawd].Split(";".ToCharArray())[2]);
-                        _account.experience = int.Parse(sedaw[AwDwawd].Split(";".ToCharArray())[3]);
+                        _account.username = entries[i].Split(";".ToCharArray())[0].Split("@".ToCharArray())[0];
+                        _account.gamesPlayed = int.Parse(entries[i].Split(";".ToCharArray())[1]);
+                        _account.gamesWon = int.Parse(entries[i].Split(";".ToCharArray())[2]);
+                        _account.experience = int.Parse(entries[i].Split(";".ToCharArray())[3]);
                         _account.level = 0;
                         while ((GameResourcesSP.instance.baseExp * _account.level) <= _account.experience)
                         {
                             _account.experience -= GameResourcesSP.instance.baseExp * _account.level;
                             _account.level++;
                         }
-                        _account.PositionInRanking = AwDwawd + 1;
+                        _account.PositionInRanking = i + 1;
                         result.Add(_account);
                     }
                 }
@@ -174,44 +174,44 @@ public class AuthenticationSP : MonoBehaviour
             }
             else if (type == "Sp")
             {
-                for (int AwDwawd = 0; AwDwawd < (sedaw.Length - 1); AwDwawd++)
+                for (int i = 0; i < (entries.Length - 1); i++)
                 {
-                    if (sedaw[AwDwawd].Split(";".ToCharArray()).Length == 5)
+                    if (entries[i].Split(";".ToCharArray()).Length == 5)
                     {
                         AccountSP _account = new AccountSP();
 
-                        _account.username = sedaw[AwDwawd].Split(";".ToCharArray())[0].Split("@".ToCharArray())[0];
-                        _account.KillSoldierSp = int.Parse(sedaw[AwDwawd].Split(";".ToCharArray())[2]);
-                        _account.TotalDeathSp = int.Parse(sedaw[AwDwawd].Split(";".ToCharArray())[3]);
+                        _account.username = entries[i].Split(";".ToCharArray())[0].Split("@".ToCharArray())[0];
+                        _account.KillSoldierSp = int.Parse(entries[i].Split(";".ToCharArray())[2]);
+                        _account.TotalDeathSp = int.Parse(entries[i].Split(";".ToCharArray())[3]);
                         _account.level = 0;
                         while ((GameResourcesSP.instance.baseExp * _account.level) <= _account.experience)
                         {
                             _account.experience -= GameResourcesSP.instance.baseExp * _account.level;
                             _account.level++;
                         }
-                        _account.PositionInRanking = AwDwawd + 1;
+                        _account.PositionInRanking = i + 1;
                         result.Add(_account);
                     }
                 }
                 LeaderboardSp.instance.Feed(result.ToArray());
             } else if (type == "Sp1")
             {
-                for (int AwDwawd = 0; AwDwawd < (sedaw.Length - 1); AwDwawd++)
+                for (int i = 0; i < (entries.Length - 1); i++)
                 {
-                    if (sedaw[AwDwawd].Split(";".ToCharArray()).Length == 5)
+                    if (entries[i].Split(";".ToCharArray()).Length == 5)
                     {
                         AccountSP _account = new AccountSP();
 
-                        _account.username = sedaw[AwDwawd].Split(";".ToCharArray())[0].Split("@".ToCharArray())[0];
-                        _account.KillSoldierSp = int.Parse(sedaw[AwDwawd].Split(";".ToCharArray())[2]);
-                        _account.TotalDeathSp = int.Parse(sedaw[AwDwawd].Split(";".ToCharArray())[3]);
+                        _account.username = entries[i].Split(";".ToCharArray())[0].Split("@".ToCharArray())[0];
+                        _account.KillSoldierSp = int.Parse(entries[i].Split(";".ToCharArray())[2]);
+                        _account.TotalDeathSp = int.Parse(entries[i].Split(";".ToCharArray())[3]);
                         _account.level = 0;
                         while ((GameResourcesSP.instance.baseExp * _account.level) <= _account.experience)
                         {
                             _account.experience -= GameResourcesSP.instance.baseExp * _account.level;
                             _account.level++;
                         }
-                        _account.PositionInRanking = AwDwawd + 1;
+                        _account.PositionInRanking = i + 1;
                         result.Add(_account);
                     }
                 }
@@ -219,22 +219,22 @@ public class AuthenticationSP : MonoBehaviour
             }
             else if (type == "Sp2")
             {
-                for (int AwDwawd = 0; AwDwawd < (sedaw.Length - 1); AwDwawd++)
+                for (int i = 0; i < (entries.Length - 1); i++)
                 {
-                    if (sedaw[AwDwawd].Split(";".ToCharArray()).Length == 5)
+                    if (entries[i].Split(";".ToCharArray()).Length == 5)
                     {
                         AccountSP _account = new AccountSP();
 
-                        _account.username = sedaw[AwDwawd].Split(";".ToCharArray())[0].Split("@".ToCharArray())[0];
-                        _account.KillSoldierSp = int.Parse(sedaw[AwDwawd].Split(";".ToCharArray())[2]);
-                        _account.TotalDeathSp = int.Parse(sedaw[AwDwawd].Split(";".ToCharArray())[3]);
+                        _account.username = entries[i].Split(";".ToCharArray())[0].Split("@".ToCharArray())[0];
+                        _account.KillSoldierSp = int.Parse(entries[i].Split(";".ToCharArray())[2]);
+                        _account.TotalDeathSp = int.Parse(entries[i].Split(";".ToCharArray())[3]);
                         _account.level = 0;
                         while ((GameResourcesSP.instance.baseExp * _account.level) <= _account.experience)
                         {
                             _account.experience -= GameResourcesSP.instance.baseExp * _account.level;
                             _account.level++;
                         }
-                        _account.PositionInRanking = AwDwawd + 1;
+                        _account.PositionInRanking = i + 1;
                         result.Add(_account);
                     }
                 }
@@ -430,30 +430,30 @@ public class AuthenticationSP : MonoBehaviour
                     curExp = curExp + AuthenticationSP.instance.MyAccount.experience;
 
                     int level = 1;
-                    float sd = 0;
+                    float remainingExp = 0;
                     if (exp > curExp)
                     {
-                        sd = exp;
-                        while ((GameResourcesSP.instance.baseExp * level) <= sd)
+                        remainingExp = exp;
+                        while ((GameResourcesSP.instance.baseExp * level) <= remainingExp)
                         {
-                            sd -= GameResourcesSP.instance.baseExp * level;
+                            remainingExp -= GameResourcesSP.instance.baseExp * level;
                             level++;
                         }
 
                         MyAccount.level = level;
-                        MyAccount.experience = sd;
+                        MyAccount.experience = remainingExp;
                     }
                     else
                     {
-                        sd = curExp;
-                        while ((GameResourcesSP.instance.baseExp * level) <= sd)
+                        remainingExp = curExp;
+                        while ((GameResourcesSP.instance.baseExp * level) <= remainingExp)
                         {
-                            sd -= GameResourcesSP.instance.baseExp * level;
+                            remainingExp -= GameResourcesSP.instance.baseExp * level;
                             level++;
                         }
 
                         MyAccount.level = level;
-                        MyAccount.experience = sd;
+                        MyAccount.experience = remainingExp;
                     }
                 }
                 else
