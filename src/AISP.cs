@@ -785,7 +785,7 @@ public class AISP : MonoBehaviour
             // Death is deferred to the end of the frame by the coroutine, so the kill bookkeeping
             // below still runs on this object.
             DalvoMex.Utilities.Unity.Singleton.SingletonSP<AiSpawnerSP>.Instance.kills++;
-            StartCoroutine(FuckingDieMotherfucker());
+            StartCoroutine(Die());
 
             // Seconds since DateTime.MinValue serve as a wall-clock timestamp; a kill more than 40
             // seconds after the previous one restarts the streak at 1.
@@ -940,7 +940,7 @@ public class AISP : MonoBehaviour
     private bool once1;
     private bool once2;
 
-    private IEnumerator FuckingDieMotherfucker()
+    private IEnumerator Die()
     {
         var i = 0;
 
