@@ -180,7 +180,7 @@ public class LobbyInterfaceSP : MonoBehaviour {
         }
         foreach (AccountSP account in accounts)
         {
-            GameObject spot = Instantiate(RankingSlot, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject spot = Instantiate(RankingSlot, Vector3.zero, Quaternion.identity);
             // Rows go under whichever content RankingScrollRectContent points at, and SetScreen(2)
             // swaps it between the two leaderboards. Call SetScreen(2) first so the rows land in
             // the visible board.

@@ -33,7 +33,7 @@ public class SaveGameHandlerSP : SingletonSP<SaveGameHandlerSP>
             // empty array runs no iterations.
             for (int i = saves.XmlSaveDatas.Length - 1; i != -1; i--)
             {
-                GameObject go = (GameObject)Object.Instantiate(saveSlot, Vector3.zero, Quaternion.identity);
+                GameObject go = Object.Instantiate(saveSlot, Vector3.zero, Quaternion.identity);
                 // SetParent under a layout can rescale the slot; SaveSlotSP resets its scale every
                 // LateUpdate.
                 go.transform.SetParent(RankingScrollRectContent.transform);
@@ -60,7 +60,7 @@ public class SaveGameHandlerSP : SingletonSP<SaveGameHandlerSP>
             }
             for (int i = saves.XmlSaveDatas.Length - 1; i != -1; i--)
             {
-                GameObject go = (GameObject)Object.Instantiate(saveSlot, Vector3.zero, Quaternion.identity);
+                GameObject go = Object.Instantiate(saveSlot, Vector3.zero, Quaternion.identity);
                 go.transform.SetParent(RankingScrollRectContent.transform);
                 go.transform.SetAsLastSibling();
                 go.GetComponent<SaveSlotSP>().xsd = saves.XmlSaveDatas[i];

@@ -14,7 +14,7 @@ public class ScoreBoardSP : MonoBehaviour
 
     public void AddPlayerSlot(PlayerDataSP pd)
     {
-        var go = (GameObject) Object.Instantiate(ScorePlayerSlot, Vector3.zero, Quaternion.identity);
+        var go = Object.Instantiate(ScorePlayerSlot, Vector3.zero, Quaternion.identity);
         var sps = go.GetComponent<ScorePlayerSlotSP>();
 
         // Any team name other than team_1, including null, is placed in the team B column.

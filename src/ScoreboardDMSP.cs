@@ -11,7 +11,7 @@ public class ScoreboardDMSP : MonoBehaviour {
     {
         // Instantiated at the origin and then reparented, so the scroll content's layout positions
         // it.
-        var go = (GameObject)Object.Instantiate(ScorePlayerSlot, Vector3.zero, Quaternion.identity);
+        var go = Object.Instantiate(ScorePlayerSlot, Vector3.zero, Quaternion.identity);
         var sps = go.GetComponent<ScorePlayerSlotSP>();
 
         go.transform.SetParent(ScrollContent);

@@ -75,7 +75,7 @@ public class WeaponPickUp : MonoBehaviour {
 			if (pickUpStyle == PickUpStyle.Replace)
 			{
 				// Deploy the weapon the player is holding
-				GameObject weapon = (GameObject)Instantiate(weaponToThrow, spawnObject.position, spawnObject.rotation);
+				GameObject weapon = Instantiate(weaponToThrow, spawnObject.position, spawnObject.rotation);
 				// The thrown copy comes from the weapons entry matched by name in AssignWeapon. It
 				// keeps that name so it matches again when touched later.
 				weapon.name = weaponToThrow.name;

@@ -447,7 +447,7 @@ public class WeaponScript : MonoBehaviour
 		firePoint.rotation = Quaternion.Euler(Random.insideUnitSphere * errorAngle) * transform.rotation;
 		firePoint.LookAt(GetCenterOfScreen());
 		
-		Transform instantiatedProjectile = Instantiate(machineGun.bullet, firePoint.position, firePoint.rotation) as Transform;
+		Transform instantiatedProjectile = Instantiate(machineGun.bullet, firePoint.position, firePoint.rotation);
 		instantiatedProjectile.GetComponent<Bullet>().doDamage = true;
 
 		firePoint.rotation = oldRotation;
@@ -643,7 +643,7 @@ public class WeaponScript : MonoBehaviour
 		}
 		
 		// Instantiate the projectile at the position and rotation of this transform
-		Rigidbody instantiatedProjectile = Instantiate(grenadeLauncher.projectile, firePoint.position, firePoint.rotation) as Rigidbody;
+		Rigidbody instantiatedProjectile = Instantiate(grenadeLauncher.projectile, firePoint.position, firePoint.rotation);
 		instantiatedProjectile.GetComponent<Projectile>().isRemote = false;
 		// Give the cloned object an initial velocity along the current
 		// object's Z axis
@@ -771,7 +771,7 @@ public class WeaponScript : MonoBehaviour
 		for(int i=0; i < ShotGun.fractions; ++i)
 		{
 			firePoint.rotation = Quaternion.Euler(Random.insideUnitSphere * ShotGun.errorAngle) * transform.rotation;
-			Transform instantiatedProjectile = Instantiate(ShotGun.bullet, firePoint.position, firePoint.rotation) as Transform;
+			Transform instantiatedProjectile = Instantiate(ShotGun.bullet, firePoint.position, firePoint.rotation);
 			if(instantiatedProjectile)
 				instantiatedProjectile.GetComponent<Bullet>().doDamage = true;
 		}
@@ -897,7 +897,7 @@ public class WeaponScript : MonoBehaviour
 
 			yield return new WaitForSeconds(knife.delayTime);
 			
-			Transform instantiatedProjectile = Instantiate(knife.bullet, firePoint.position, firePoint.rotation) as Transform;
+			Transform instantiatedProjectile = Instantiate(knife.bullet, firePoint.position, firePoint.rotation);
 			if(instantiatedProjectile != null)
 			{
 				instantiatedProjectile.GetComponent<Bullet>().doDamage = true;

@@ -155,7 +155,7 @@ namespace UnityEngine
                     co.stack.Push(nested);
                     continue;
                 }
-                co.waitingOn = y is WaitForSeconds ws ? (object)(Time.time + ws.seconds) : y;
+                co.waitingOn = y is WaitForSeconds ws ? Time.time + ws.seconds : y;
                 co.yieldFrame = inEndOfFrame ? Time.frameCount + 1 : Time.frameCount;
                 return;
             }
