@@ -618,15 +618,6 @@ public class AuthenticationSP : MonoBehaviour
 
         AccountUtilitySP.ParseAccountData(MyAccount, www.text);
 
-        string[] result = www.text.Split(";".ToCharArray());
-        // An error or a short reply reads as zeros; the progress is still sent and saved.
-        int oldLevel, oldExperience, oldKills, oldDeaths;
-        int.TryParse(result.Length > 6 ? result[6] : null, out oldLevel);
-        int.TryParse(result.Length > 6 ? result[3] : null, out oldExperience);
-
-        int.TryParse(result.Length > 6 ? result[1] : null, out oldKills);
-        int.TryParse(result.Length > 6 ? result[2] : null, out oldDeaths);
-
         WWWForm form2 = new WWWForm();
         form2.AddField("email", MyAccount.username);
         form2.AddField("gamesPlayed", MyAccount.gamesPlayed);
