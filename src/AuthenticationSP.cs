@@ -555,21 +555,21 @@ public class AuthenticationSP : MonoBehaviour
                     if (PlayerPrefs.GetInt("PromptLogin") == 1)
                     {
                         LoginInterfaceSP.instance.gameObject.SetActive(false);
-                        LobbyInterfaceSP.instance.SetScreen(1);
+                        LobbyInterfaceSP.instance.SetScreen(LobbyInterfaceSP.LobbyScreens.Find);
 
                     }
                     else
                     {
-                        LobbyInterfaceSP.instance.SetScreen(2);
+                        LobbyInterfaceSP.instance.SetScreen(LobbyInterfaceSP.LobbyScreens.BestPlayers);
                     }
                     PlayerPrefs.SetInt("PromptLogin", 1);
                     if(AuthenticationSP.instance.MyAccount.IsGuest)
                     {
-                        LobbyInterfaceSP.instance.SetScreen(11);
+                        LobbyInterfaceSP.instance.SetScreen(LobbyInterfaceSP.LobbyScreens.BestPlayersGuest);
                     }
                     else
                     {
-                        LobbyInterfaceSP.instance.SetScreen(2);
+                        LobbyInterfaceSP.instance.SetScreen(LobbyInterfaceSP.LobbyScreens.BestPlayers);
                     }
                 }
                

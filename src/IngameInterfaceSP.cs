@@ -179,7 +179,7 @@ public class IngameInterfaceSP : MonoBehaviour
                 RoomMultiplayerMenuSP.instance.isPaused = false;
                 GameResourcesSP.instance.CursorLocked = true;
                 RoomMultiplayerMenuSP.instance.weaponsAvailableGrid.SetActive(true);
-                SetScreen(-1);
+                SetScreen(IngameScreens.Blank);
             }
             else if (curScreen != 1)
             {
@@ -197,7 +197,7 @@ public class IngameInterfaceSP : MonoBehaviour
                     RoomMultiplayerMenuSP.instance.isPaused = false;
                     GameResourcesSP.instance.CursorLocked = true;
                     RoomMultiplayerMenuSP.instance.weaponsAvailableGrid.SetActive(true);
-                    SetScreen(-1);
+                    SetScreen(IngameScreens.Blank);
                 }
             }
         }

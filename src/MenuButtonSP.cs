@@ -260,7 +260,7 @@ public class MenuButtonSP : MonoBehaviour, IPointerClickHandler
                 break;
 
             case ButtonActionSP.ShowRegister:
-                LoginInterfaceSP.instance.SetScreen(1);
+                LoginInterfaceSP.instance.SetScreen(LoginInterfaceSP.LoginScreens.RegisterScreen);
                 break;
 
             case ButtonActionSP.Register:
@@ -466,7 +466,7 @@ public class MenuButtonSP : MonoBehaviour, IPointerClickHandler
                 // they are lobby screens.
                 Debug.Log(" a Character On" + ButtonActionSP.TeamAbuton);                if (SceneManager.GetActiveScene().name != "Main")
                 {
-                    TeamButtonSP.instance.SetScreen(1);
+                    TeamButtonSP.instance.SetScreen(TeamButtonSP.TeamScreen.TeamA);
                 }
                 else
                 {
@@ -480,7 +480,7 @@ public class MenuButtonSP : MonoBehaviour, IPointerClickHandler
                 Debug.Log(" b Character On" + ButtonActionSP.TeamBbuton);
                 if (SceneManager.GetActiveScene().name != "Main")
                 {
-                    TeamButtonSP.instance.SetScreen(2);
+                    TeamButtonSP.instance.SetScreen(TeamButtonSP.TeamScreen.TeamB);
                 }
                 else
                 {
