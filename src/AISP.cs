@@ -144,9 +144,9 @@ public class AISP : MonoBehaviour
             {
                 #region Patrol
 
-                // once1 is set when a patrol point was just chosen; on the first frame the new
-                // path is valid, the enemy idles for idleTime before walking to it.
-                if (once1 && navMeshAgent.remainingDistance > navMeshAgent.stoppingDistance)
+                // pauseOnNewPatrolPoint is set when a patrol point was just chosen; on the first frame
+                // the new path is valid, the enemy idles for idleTime before walking to it.
+                if (pauseOnNewPatrolPoint && navMeshAgent.remainingDistance > navMeshAgent.stoppingDistance)
                 {
                     ClipSP clp = GetClip("Idle");
                     animation.clip = clp.animationClip;
@@ -155,7 +155,7 @@ public class AISP : MonoBehaviour
                     animation.Play();
                     timer = idleTime;
                     navMeshAgent.Stop();
-                    once1 = false;
+                    pauseOnNewPatrolPoint = false;
                     return;
                 }
 
@@ -203,9 +203,9 @@ public class AISP : MonoBehaviour
             }
             else
             {
-                once1 = true;
+                pauseOnNewPatrolPoint = true;
                 // On arrival a new random point up to distanceToNextPatrolPoint away is chosen,
-                // and once1 arms the idle pause.
+                // and pauseOnNewPatrolPoint arms the idle pause.
                 RandomPointOnNavMesh(transform.position, distanceToNextPatrolPoint, out var ans);
                 navMeshAgent.SetDestination(ans);
             }
@@ -257,7 +257,7 @@ public class AISP : MonoBehaviour
             {
                 #region Patrol
 
-                if (once1 && navMeshAgent.remainingDistance > navMeshAgent.stoppingDistance)
+                if (pauseOnNewPatrolPoint && navMeshAgent.remainingDistance > navMeshAgent.stoppingDistance)
                 {
                     ClipSP clp = GetClip("Idle");
                     animation.clip = clp.animationClip;
@@ -266,7 +266,7 @@ public class AISP : MonoBehaviour
                     animation.Play();
                     timer = idleTime;
                     navMeshAgent.Stop();
-                    once1 = false;
+                    pauseOnNewPatrolPoint = false;
                     return;
                 }
 
@@ -309,7 +309,7 @@ public class AISP : MonoBehaviour
         }
         else
         {
-            once1 = true;
+            pauseOnNewPatrolPoint = true;
             RandomPointOnNavMesh(transform.position, distanceToNextPatrolPoint, out var ans);
             navMeshAgent.SetDestination(ans);
         }
@@ -937,7 +937,7 @@ public class AISP : MonoBehaviour
 
     #region effects
 
-    private bool once1;
+    private bool pauseOnNewPatrolPoint;
     private bool once2;
 
     private IEnumerator Die()
